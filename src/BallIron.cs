@@ -1,0 +1,45 @@
+using UnityEngine;
+using System.Collections;
+
+public class BallIron : Ball
+{
+
+	public TrailRenderer m_goTrail;
+	
+	//-------------------------------------------------------------------------
+	// Life Cycle
+	//-------------------------------------------------------------------------
+	protected override void Awake()
+	{
+		base.Awake();
+		
+		RenderQueueModifier modifier = m_goTrail.gameObject.GetComponent<RenderQueueModifier>();
+		if( modifier == null ){
+			modifier = m_goTrail.gameObject.AddComponent<RenderQueueModifier>();
+		}
+		modifier.target = GameStage.Inst.effectDepth;
+		modifier.type = RenderQueueModifier.renderType.back;	
+	}
+	
+	//-------------------------------------------------------------------------
+	// 슛
+	//-------------------------------------------------------------------------
+	public override void Shot( Vector2 force )
+	{
+		base.Shot( force );
+		m_goTrail.Clear();
+		StartCoroutine("UpdateTrail");
+	}
+	
+	IEnumerator UpdateTrail()
+	{
+		yield return null;
+		float trailTime = m_goTrail.time;
+		m_goTrail.time = 0.0f; 
+		m_goTrail.Clear();
+		yield return null;
+		m_goTrail.time = trailTime; 
+	}
+	
+	
+}
