@@ -133,7 +133,7 @@ public class Ball : MonoBehaviour
 		m_rigid.velocity = new Vector2(0,0);
 		m_rigid.AddForce( force * speed );
 
-		if (GameStage.Inst.csvSkillInfo.skillType == Const.SkillType.IRON_BOMB) 
+		if (GameStage.Inst.csvSkillInfo.skillType == (int)Const.SkillType.IronBall) 
 		{
 			Vector2 dir = new Vector2(0,1);
 			float angle = Vector2.Angle(force, dir);
@@ -159,7 +159,7 @@ public class Ball : MonoBehaviour
 
 
 
-		if (GameStage.Inst.csvSkillInfo.skillType == Const.SkillType.SHIELD) {
+		if (GameStage.Inst.csvSkillInfo.skillType == (int)Const.SkillType.GuardBlock) {
 			m_goColliderWithBlockBoxGuard.SetActive (true);
 		}
 	}
@@ -185,7 +185,7 @@ public class Ball : MonoBehaviour
 		}
 
 		if (m_isPreviewBall) {
-			if(GameStage.Inst.csvSkillInfo.skillType == Const.SkillType.NO_MOVE){
+			if(GameStage.Inst.csvSkillInfo.skillType == (int)Const.SkillType.ShowPreBall){
 				if(other.gameObject.tag == "BlockBox" ||
 				   other.gameObject.tag == "WallLeft" || 
 				   other.gameObject.tag == "WallRight" ||
@@ -204,7 +204,7 @@ public class Ball : MonoBehaviour
 
 		if(!m_ignoreSkill)
 		{
-			if(GameStage.Inst.csvSkillInfo.skillType == Const.SkillType.POWER_UP)
+			if(GameStage.Inst.csvSkillInfo.skillType == (int)Const.SkillType.Berserker)
 			{
 				int skillParam_Increment= GameStage.Inst.csvSkillInfo.param[0].Data;//증가량
 				int skillParam_Max= GameStage.Inst.csvSkillInfo.param[1].Data;//최대치

@@ -21,7 +21,7 @@ public class BallCollider : MonoBehaviour
 
 	void OnTriggerEnter2D(Collider2D other)
 	{
-		if(GameStage.Inst.csvSkillInfo.skillType == Const.SkillType.IRON_BOMB)
+		if(GameStage.Inst.csvSkillInfo.skillType == (int)Const.SkillType.IronBall)
 		{
 			if(other.gameObject.tag == "WallTop")
 			{

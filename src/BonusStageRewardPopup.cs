@@ -102,7 +102,7 @@ public class BonusStageRewardPopup : Popup
 
 	public void OnClickedShowAd()
 	{
-		AdwareManager.Inst.OnClickedShowAd( AdwareManager.AdType.BonusStageReward, onAdCallback );
+		AdwareManager.Inst.OnClickedShowAd( (int)Const.AdType.BonusStageReward, onAdCallback );
 	}
 
 

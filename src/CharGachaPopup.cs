@@ -204,8 +204,8 @@ public class CharGachaPopup : Popup
 		List<CSVCharInfo>	arrCharInfo	= new List<CSVCharInfo>();
 		foreach( var item in CSVManager.Inst.charInfoCharOnly )
 		{
-			CSVCharInfo csvCharInfo		= item.Value;
-			arrCharInfo.Add( csvCharInfo );
+			CSVCharInfo charInfo		= item.Value;
+			arrCharInfo.Add( charInfo );
 		}
 
 		CSVGachaProb csvGachaProb		= CSVManager.Inst.GetRandomGacha( CSVGachaProb.GachaType.GachaChar );

@@ -516,7 +516,7 @@ public class GameStage : MonoBehaviour
 		}
 		else
 		{
-			SystemManager.Inst.SetTimeNoSpeed(false);
+			SystemManager.Inst.SetTimeNoSpeed(false, 0.0f);
 			if (Const.Inst.blockMapPreview)
 				m_goBlockMapPreview.SetActive(true);
 		}
@@ -1056,7 +1056,7 @@ public class GameStage : MonoBehaviour
 				UserData.Inst.UseHeart();
 				UserData.Inst.userStuff.gamePlayingTime = 0;
 				UserData.Inst.Save();
-				UserData.Inst.SaveToServer(isOnlySave: false);
+				UserData.Inst.SaveToServer(all: false);
 			}
 			Inst.GotoLobby();
 			break;
@@ -1066,7 +1066,7 @@ public class GameStage : MonoBehaviour
 				UserData.Inst.UseHeart();
 				UserData.Inst.userStuff.gamePlayingTime = 0;
 				UserData.Inst.Save();
-				UserData.Inst.SaveToServer(isOnlySave : false);
+				UserData.Inst.SaveToServer(all : false);
 			}
 			Inst.Replay();
 			break;
@@ -1790,7 +1790,7 @@ public class GameStage : MonoBehaviour
 
 			UserData.Inst.UpdateGamePoint(stageNum, m_gamePoint);
 			UserData.Inst.Save();
-			UserData.Inst.SaveToServer(isOnlySave: false);
+			UserData.Inst.SaveToServer(all: false);
 
 			if (beforeStarCount < 3 && afterStarCount >= 3)
 			{
@@ -1839,7 +1839,7 @@ public class GameStage : MonoBehaviour
 					UserData.Inst.UseHeart();
 					UserData.Inst.userStuff.gamePlayingTime = 0;
 					UserData.Inst.Save();
-					UserData.Inst.SaveToServer(isOnlySave: false);
+					UserData.Inst.SaveToServer(all: false);
 				}
 
 				if (m_isTutorialStage)
@@ -1887,7 +1887,7 @@ public class GameStage : MonoBehaviour
 			m_challengeBest = false;
 		}
 		UserData.Inst.Save();
-		UserData.Inst.SaveToServer(isOnlySave: false);
+		UserData.Inst.SaveToServer(all: false);
 
 		m_challengeTurn = m_turn;
 		float exchangeRate = Const.Inst.GetSystemValue(CSVSystemValue.Key.ChallengeGetCoin);
@@ -2542,7 +2542,7 @@ public class GameStage : MonoBehaviour
 				{
 					Block block = m_blockList.list[0, j].block;
 					if (block != null)
-						block.PlayCreateTween(m_blockList.tweenBlockScaleDuration, playSound: true);
+						block.PlayCreateTween(m_blockList.tweenBlockScaleDuration, forward: true);
 				}
 
 				yield return new WaitForSeconds(m_blockList.tweenBlockScaleDuration * Mathf.Max(0.01f, Time.timeScale));

@@ -20,7 +20,7 @@ public class LobbyHeart : MonoBehaviour
         }
     }
 
-    public void SetHeartUI(int heartCount, bool showDiscountHeart)
+    public void SetHeartUI(int heartCount, bool showDiscountHeart = false)
     {
         for (int i = 0; i < MAX_HEART; i++)
         {

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+// 블록 충돌체 (태그 BlockBox)
+public class BlockBoxCollider : MonoBehaviour
+{
+	public BlockBox blockBox;
+}

@@ -1,0 +1,4 @@
+public static class GameUserData
+{
+	public const int EquippedSkillMaxSlot = 3;
+}
