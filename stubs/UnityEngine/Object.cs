@@ -134,7 +134,6 @@ namespace UnityEngine
             foreach (Component c in components) if (type.IsInstanceOfType(c)) return c;
             return null;
         }
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var list = new List<T>();
@@ -163,11 +162,6 @@ namespace UnityEngine
         }
 
         public void SendMessage(string method, object value = null) { foreach (Component c in components.ToArray()) if (c is MonoBehaviour mb) Engine.Call(mb, method, value); }
-        public void BroadcastMessage(string method, object value = null)
-        {
-            SendMessage(method, value);
-            foreach (Transform child in m_transform.children.ToArray()) child.gameObject.BroadcastMessage(method, value);
-        }
     }
 
     public class Component : Object
@@ -182,10 +176,8 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return m_gameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return m_gameObject.GetComponentInParent<T>(); }
-        public void SendMessage(string method, object value = null) { m_gameObject.SendMessage(method, value); }
     }
 
     public class Behaviour : Component
@@ -246,8 +238,6 @@ namespace UnityEngine
         public Vector3 localScale = Vector3.one;
 
         public Transform parent { get { return m_parent; } set { SetParent(value); } }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
         public void SetParent(Transform newParent)
@@ -260,12 +250,6 @@ namespace UnityEngine
             else if (!gameObject.m_destroyed) Engine.roots.Add(gameObject);
             bool after = gameObject.activeInHierarchy;
             if (before != after) Engine.ActivationChanged(gameObject, after);
-        }
-
-        public Transform Find(string name)
-        {
-            foreach (Transform child in children) if (child.name == name) return child;
-            return null;
         }
 
         // A 2D tree: rotations about z, scale per axis.

@@ -70,7 +70,6 @@ namespace UnityEngine
         public static Quaternion identity { get { return new Quaternion(); } }
         public static Quaternion Euler(float x, float y, float z) { return new Quaternion { angle = z }; }
         public static Quaternion Inverse(Quaternion q) { return new Quaternion { angle = -q.angle }; }
-        public Vector3 eulerAngles { get { return new Vector3(0, 0, ((angle % 360) + 360) % 360); } }
         public static Quaternion operator *(Quaternion a, Quaternion b) { return new Quaternion { angle = a.angle + b.angle }; }
         public static Vector3 operator *(Quaternion q, Vector3 v)
         {
