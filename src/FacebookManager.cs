@@ -1,4 +1,5 @@
 using UnityEngine;
+using Facebook.Unity;
 
 public class FacebookManager
 {
@@ -17,10 +18,23 @@ public class FacebookManager
 		}
 	}
 
-	public bool isWaiting { get { return false; } }
+	private bool m_isWaiting = false;
+	public bool isWaiting { get { return m_isWaiting; } }
 	public string facebookUniqueId { get { return string.Empty; } }
 
-	public void Init() { }
+	public void Init()
+	{
+		if (FB.IsInitialized == false)
+		{
+			m_isWaiting = true;
+			FB.Init(OnInitComplete);
+		}
+	}
+
+	private void OnInitComplete()
+	{
+		m_isWaiting = false;
+	}
 	public void LoginFacebook(CallbackLogin callback) { }
 	public string GetProfileUrl(string facebookId) { return string.Empty; }
 	public void AddEventLog(string eventName, string param0, string param1, string param2, float value) { }

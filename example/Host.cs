@@ -1,0 +1,135 @@
+// The host's part: the data folder, the server stand-in, the scene, the frames, and the typed commands that
+// stand in for the touch screen. Program reads them from standard input; tests call Run.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+
+public static class Host
+{
+    public const float FrameTime = 1f / 30;
+    /// <summary>The server stand-in this process started, if it started one.</summary>
+    public static GameServer server;
+
+    /// <summary>Sets the data folder, starts the server stand-in unless asked not to (or one is listening),
+    /// builds the scene and steps <paramref name="seconds"/> of frames.</summary>
+    public static void Start(string dataFolder, bool startServer = true, float seconds = 3)
+    {
+        Engine.Clear();
+        Application.persistentDataPath = dataFolder;
+        if (startServer && server == null) server = GameServer.StartIfNoneListening();
+        Engine.onLoadScene = () => Scene.Build();
+        Scene.Build();
+        Wait(seconds);
+    }
+
+    public static void Wait(float seconds)
+    {
+        for (float t = 0; t < seconds; t += FrameTime) Engine.Step(FrameTime);
+    }
+
+    /// <summary>Runs one command; returns what it prints.</summary>
+    public static string Run(string line)
+    {
+        string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0) return "";
+        switch (words[0])
+        {
+            case "call":
+                Call(words[1], words.Skip(2).ToArray());
+                Engine.Step(FrameTime);
+                return "";
+            case "touch":
+                GameObject hit = UICamera.Touch(words[1], new Vector2(Number(words[2]), Number(words[3])));
+                Engine.Step(FrameTime);
+                return "touch " + words[1] + " on " + (hit == null ? "nothing" : Path(hit)) + "\n";
+            case "key":
+                if (words[1] != "escape") return "unknown key: " + words[1] + "\n";
+                Input.PressKey(KeyCode.Escape);
+                Engine.Step(FrameTime);
+                return "";
+            case "wait":
+                Wait(Number(words[1]));
+                return "";
+            case "show":
+                return Show();
+            default:
+                return "unknown command: " + line + "\n";
+        }
+    }
+
+    static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+    // "Type.Method" presses the button of the first active component of that type; "Type[i].Method" the i-th.
+    static void Call(string target, string[] args)
+    {
+        int dot = target.LastIndexOf('.');
+        string typeName = target.Substring(0, dot), method = target.Substring(dot + 1);
+        int index = 0;
+        int bracket = typeName.IndexOf('[');
+        if (bracket > 0)
+        {
+            index = int.Parse(typeName.Substring(bracket + 1, typeName.Length - bracket - 2));
+            typeName = typeName.Substring(0, bracket);
+        }
+        Type type = typeof(GameStage).Assembly.GetType(typeName);
+        MonoBehaviour[] found = type == null ? new MonoBehaviour[0] : Active(type);
+        if (index >= found.Length)
+        {
+            Debug.LogError("call: no active " + target.Substring(0, dot));
+            return;
+        }
+        new EventDelegate(found[index], method, args).Execute();
+    }
+
+    static MonoBehaviour[] Active(Type type)
+    {
+        return Roots().SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>()).Where(type.IsInstanceOfType).ToArray();
+    }
+
+    static GameObject[] Roots()
+    {
+        return new[] { "StageManager", "PopupManager" }.Select(GameObject.Find).Where(go => go != null).ToArray();
+    }
+
+    static string Path(GameObject go, Transform root = null)
+    {
+        string path = go.name;
+        for (Transform t = go.transform.parent; t != null && t != root; t = t.parent) path = t.name + "/" + path;
+        return path.Replace("(Clone)", "");
+    }
+
+    /// <summary>The current stage (and lobby page), the open popups and the texts of the active labels on them;
+    /// the hearts of the page.</summary>
+    public static string Show()
+    {
+        var text = new StringBuilder();
+        StageManager stages = StageManager.Inst;
+        GameObject root = stages.currStage == StageManager.StageType.Login ? stages.loginStage.gameObject
+            : stages.currStage == StageManager.StageType.Lobby ? stages.lobbyStage.gameObject : stages.gameStage.gameObject;
+        text.AppendLine("stage: " + stages.currStage);
+        if (stages.currStage == StageManager.StageType.Lobby)
+        {
+            int index = stages.lobbyStage.m_pageList.m_goCenterOnChild.index;
+            text.AppendLine("page: " + (LobbyStage.Page)index);
+            root = stages.lobbyStage.pageList.pageList[index].gameObject;
+        }
+        Labels(text, root);
+        foreach (Popup popup in GameObject.Find("PopupManager").GetComponentsInChildren<Popup>())
+        {
+            text.AppendLine("popup: " + popup.popupType);
+            Labels(text, popup.gameObject);
+        }
+        return text.ToString();
+    }
+
+    static void Labels(StringBuilder text, GameObject root)
+    {
+        foreach (LobbyHeart hearts in root.GetComponentsInChildren<LobbyHeart>())
+            text.AppendLine("  hearts: " + hearts.m_goHearts.Count(h => h.activeSelf));
+        foreach (UILabel label in root.GetComponentsInChildren<UILabel>())
+            if (!string.IsNullOrEmpty(label.text)) text.AppendLine("  " + Path(label.gameObject, root.transform) + ": " + label.text);
+    }
+}
