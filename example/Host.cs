@@ -116,6 +116,7 @@ public static class Host
             text.AppendLine("page: " + (LobbyStage.Page)index);
             root = stages.lobbyStage.pageList.pageList[index].gameObject;
         }
+        if (stages.currStage == StageManager.StageType.Game) Board(text, stages.gameStage.BlockList);
         Labels(text, root);
         foreach (Popup popup in GameObject.Find("PopupManager").GetComponentsInChildren<Popup>())
         {
@@ -125,11 +126,28 @@ public static class Host
         return text.ToString();
     }
 
+    // The 9 x 7 board, top row first: a box's number, + an item, $ a coin, . nothing.
+    static void Board(StringBuilder text, BlockList blocks)
+    {
+        text.AppendLine("board:");
+        for (int y = 0; y < GameStage.BBTAN_BLOCK_COUNT_Y; y++)
+        {
+            var row = new StringBuilder("  ");
+            for (int x = 0; x < GameStage.BBTAN_BLOCK_COUNT_X; x++)
+            {
+                Block block = blocks.list[y, x].block;
+                string cell = block is BlockBox box ? (box.hp > 0 ? box.hp.ToString() : ".") : block is BlockItem ? "+" : block is BlockCoin ? "$" : ".";
+                row.Append(cell.PadLeft(4));
+            }
+            text.AppendLine(row.ToString());
+        }
+    }
+
     static void Labels(StringBuilder text, GameObject root)
     {
         foreach (LobbyHeart hearts in root.GetComponentsInChildren<LobbyHeart>())
             text.AppendLine("  hearts: " + hearts.m_goHearts.Count(h => h.activeSelf));
         foreach (UILabel label in root.GetComponentsInChildren<UILabel>())
-            if (!string.IsNullOrEmpty(label.text)) text.AppendLine("  " + Path(label.gameObject, root.transform) + ": " + label.text);
+            if (!string.IsNullOrEmpty(label.text) && label.GetComponentInParent<Block>() == null) text.AppendLine("  " + Path(label.gameObject, root.transform) + ": " + label.text);
     }
 }

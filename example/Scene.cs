@@ -188,10 +188,113 @@ public static class Scene
         return page;
     }
 
+    // The play area: the 1080 x 1386 map of 9 x 7 blocks (its top left at the map's origin, y going down),
+    // the walls around it, the launcher at the bottom, and the touch area over the whole screen.
     static GameStage BuildGame(GameObject parent)
     {
         GameStage game = Add<GameStage>("GameStage", parent);
+        GameObject map = Node("Map", game.gameObject);
+        map.transform.localPosition = new Vector3(-GameStage.BBTAN_MAP_WIDTH / 2, 760);
+        Vector3 launcher = new Vector3(GameStage.BBTAN_MAP_WIDTH / 2, -GameStage.BBTAN_MAP_HEIGHT + 15);
+
+        Wall(map, "WallLeft", -50, -693, 100, 1600, false);
+        Wall(map, "WallRight", GameStage.BBTAN_MAP_WIDTH + 50, -693, 100, 1600, false);
+        Wall(map, "WallTop", 540, 50, 1280, 100, false);
+        Wall(map, "WallBottom", 540, -GameStage.BBTAN_MAP_HEIGHT - 50, 1280, 100, false);
+        Wall(map, "WallHidden", 540, -GameStage.BBTAN_MAP_HEIGHT + 50, 1080, 20, true).AddComponent<WallHidden>();
+
+        game.m_blockList = Add<BlockList>("BlockList", map);
+        game.m_blockList.m_parentBlock = Node("Blocks", game.m_blockList.gameObject);
+        BlockObjectPool pool = Add<BlockObjectPool>("BlockPool", game.m_blockList.gameObject);
+        game.m_blockList.objectPool = pool;
+        pool.m_prefabBlockBox = BoxPrefab<BlockBox>("BlockBox");
+        pool.m_prefabBlockBoxSpecial = BoxPrefab<BlockBoxSpecial>("BlockBoxSpecial");
+        pool.m_prefabBlockItem = PassPrefab<BlockItem>("BlockItem", b => b.m_goIcon = Node("Icon", b.gameObject));
+        pool.m_prefabBlockCoin = PassPrefab<BlockCoin>("BlockCoin", b => b.m_goIcon = Node("Icon", b.gameObject));
+
+        game.m_goUserBallShotPos = Add<UserBallShotPos>("UserBallShotPos", map);
+        game.m_goUserBallShotPos.transform.localPosition = launcher;
+        game.m_goCharacter = Add<GameCharacter>("Character", map);
+        game.m_goCharacter.transform.localPosition = launcher - new Vector3(0, 60);
+        GameObject charAni = Prefab("CharAni", "Prefabs/Char/CharAni");
+        charAni.AddComponent<CharAni>().m_animator = charAni.AddComponent<Animator>();
+
+        UserBall user = Add<UserBall>("UserBall", map);
+        user.transform.localPosition = launcher;
+        game.m_goUserBall = user;
+        user.m_goBallCount = Node("BallCount", user.gameObject);
+        user.m_goBallCountLabel = Add<UILabel>("Count", user.m_goBallCount);
+        user.m_prefabBall = BallPrefab<Ball>("Ball", false);
+        user.m_prefabBallIron = BallPrefab<BallIron>("BallIron", true);
+        user.m_prefabBallShowPreBall = BallPrefab<BallShowPreBall>("BallShowPreBall", false);
+        user.m_prefabGuideBall = Prefab("GuideBall");
+        user.m_prefabGuideBar = Prefab("GuideBar");
+        user.m_prefabGuideBar.AddComponent<GuideBar>();
+
+        game.m_goGameTopNormal = Add<GameTopNormal>("GameTopNormal", game.gameObject).gameObject;
+        game.m_goGameTopTutorial = Add<GameTopTutorial>("GameTopTutorial", game.gameObject).gameObject;
+        game.m_goGameTopChallenge = Add<GameTopChallenge>("GameTopChallenge", game.gameObject);
+        game.m_goSkillButton = Many<SkillButton>("SkillButton", game.gameObject, GameUserData.EquippedSkillMaxSlot + 1);
+        game.m_goSkillUseTween = Many<SkillUseTween>("SkillUseTween", game.gameObject, GameUserData.EquippedSkillMaxSlot + 1);
+        game.m_goTutorialSkillUse = Nodes("TutorialSkillUse", game.gameObject, GameUserData.EquippedSkillMaxSlot);
+        game.m_goTutorialGameInput = Add<TutorialGameInput>("TutorialGameInput", game.gameObject);
+        game.m_goTutorialGameInput.m_goStep = Nodes("Step", game.m_goTutorialGameInput.gameObject, (int)TutorialGameInput.Step.Max);
+
+        GameObject touch = Node("Touch", game.gameObject);
+        touch.AddComponent<GameStageInput>();
+        Collider(touch, Screen.width, Screen.height);
+
+        foreach (Const.EffectType type in Enum.GetValues(typeof(Const.EffectType)))
+            if (type != Const.EffectType.None) Prefab(type.ToString(), "Prefabs/Effect/" + type).AddComponent<EffectParticle>();
         return game;
+    }
+
+    static GameObject Wall(GameObject map, string tag, float x, float y, float width, float height, bool trigger)
+    {
+        GameObject wall = Node(tag, map);
+        wall.tag = tag;
+        wall.transform.localPosition = new Vector3(x, y);
+        var box = wall.AddComponent<BoxCollider2D>();
+        box.size = new Vector2(width, height);
+        box.isTrigger = trigger;
+        return wall;
+    }
+
+    // A box: its number, and a child tagged BlockBox that balls bounce off.
+    static GameObject BoxPrefab<T>(string name) where T : BlockBox
+    {
+        GameObject prefab = Prefab(name);
+        T box = prefab.AddComponent<T>();
+        box.m_goCollider = Node("Collider", prefab);
+        box.m_goCollider.tag = "BlockBox";
+        box.m_goCollider.AddComponent<BoxCollider2D>().size = new Vector2(GameStage.BBTAN_BLOCK_X_SIZE, GameStage.BBTAN_BLOCK_Y_SIZE);
+        box.m_goCollider.AddComponent<BlockBoxCollider>().blockBox = box;
+        return prefab;
+    }
+
+    // An item or a coin: balls pass through it.
+    static GameObject PassPrefab<T>(string name, Action<T> setup) where T : Block
+    {
+        GameObject prefab = Prefab(name);
+        setup(prefab.AddComponent<T>());
+        var trigger = prefab.AddComponent<BoxCollider2D>();
+        trigger.size = new Vector2(80, 80);
+        trigger.isTrigger = true;
+        return prefab;
+    }
+
+    static GameObject BallPrefab<T>(string name, bool trigger) where T : Ball
+    {
+        GameObject prefab = Prefab(name);
+        prefab.tag = "Ball";
+        prefab.AddComponent<Rigidbody2D>();
+        var circle = prefab.AddComponent<CircleCollider2D>();
+        circle.radius = 15;
+        circle.isTrigger = trigger;
+        T ball = prefab.AddComponent<T>();
+        ball.m_colliderList = new[] { circle };
+        prefab.AddComponent<BallCollider>();
+        return prefab;
     }
 
     static void BuildPopupPrefabs()

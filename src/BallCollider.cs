@@ -80,8 +80,8 @@ public class BallCollider : MonoBehaviour
 				{
 					if( blockBoxCollider.blockBox.IsEnableDiscount() )
 					{
-						int blockIdx_Y = (int)blockBoxCollider.blockBox.posInBlockList.x;
-						int blockIdx_X = (int)blockBoxCollider.blockBox.posInBlockList.y;
+						int blockIdx_Y = (int)blockBoxCollider.blockBox.posInBlockList.y;
+						int blockIdx_X = (int)blockBoxCollider.blockBox.posInBlockList.x;
 
 						GameStage.Inst.BlockList.SetBlockDiscountPercent(blockIdx_X, blockIdx_Y, 100, false);//fullHp이기 때문에 첫 타격에 다 삭감한다.
 					}

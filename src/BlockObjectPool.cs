@@ -1,7 +1,60 @@
 using UnityEngine;
+using System;
+using System.Collections.Generic;
 
-// 블록 오브젝트 풀
+// 블록 오브젝트 풀 : 블록 종류별 프리팹
 public class BlockObjectPool : MonoBehaviour
 {
-	public void ReleaseBlock(Block block) { }
+	public GameObject m_prefabBlockBox;
+	public GameObject m_prefabBlockBoxSpecial;
+	public GameObject m_prefabBlockItem;
+	public GameObject m_prefabBlockCoin;
+
+	private Dictionary<Type, Stack<Block>> m_free = new Dictionary<Type, Stack<Block>>();
+
+	public Block GetBlock(CSVBlockInfo csv, GameObject parent)
+	{
+		GameObject prefab;
+		switch (csv.blockType)
+		{
+		case Const.BlockType.BoxSpecial:
+			prefab = m_prefabBlockBoxSpecial;
+			break;
+		case Const.BlockType.Item:
+		case Const.BlockType.ItemSpecial:
+			prefab = m_prefabBlockItem;
+			break;
+		case Const.BlockType.Coin:
+			prefab = m_prefabBlockCoin;
+			break;
+		default:
+			prefab = m_prefabBlockBox;
+			break;
+		}
+
+		Block prefabBlock = prefab.GetComponent<Block>();
+		Stack<Block> free;
+		if (m_free.TryGetValue(prefabBlock.GetType(), out free) && free.Count > 0)
+		{
+			Block block = free.Pop();
+			block.gameObject.SetActive(true);
+			return block;
+		}
+		return NGUITools.AddChild(parent, prefab).GetComponent<Block>();
+	}
+
+	public void ReleaseBlock(Block block)
+	{
+		block.gameObject.SetActive(false);
+		Stack<Block> free;
+		if (m_free.TryGetValue(block.GetType(), out free) == false)
+		{
+			free = new Stack<Block>();
+			m_free[block.GetType()] = free;
+		}
+		if (free.Contains(block) == false)
+		{
+			free.Push(block);
+		}
+	}
 }

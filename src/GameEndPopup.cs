@@ -12,4 +12,29 @@ public class GameEndPopup : Popup
 		NextStage			= 4,	//	다음 스테이지로 넘어감
 		MoveShop			= 5,	//	상점으로 이동
 	};
+
+	public void OnClickedLobby()
+	{
+		ClosePopup((int)ReturnGameEnd.GotoLobby);
+	}
+
+	public void OnClickedReplay()
+	{
+		ClosePopup((int)ReturnGameEnd.Replay);
+	}
+
+	public void OnClickedNextStage()
+	{
+		ClosePopup((int)ReturnGameEnd.NextStage);
+	}
+
+	public void OnClickedSkill()
+	{
+		ClosePopup((int)ReturnGameEnd.MoveSkill);
+	}
+
+	public void OnClickedShop()
+	{
+		ClosePopup((int)ReturnGameEnd.MoveShop);
+	}
 }

@@ -1,12 +1,28 @@
 using UnityEngine;
 
+// 일시정지 : 취소(뒤로가기)는 게임으로 돌아간다
 public class GamePausePopup : Popup
 {
 	public enum ReturnGamePause
 	{
-		None = -1,
-		GotoLobby = 0,
-		Replay = 1,
-		Close = 2,
+		None = ReturnCancel,
+		GotoLobby,
+		Replay,
+		Close,
+	}
+
+	public void OnClickedLobby()
+	{
+		ClosePopup((int)ReturnGamePause.GotoLobby);
+	}
+
+	public void OnClickedReplay()
+	{
+		ClosePopup((int)ReturnGamePause.Replay);
+	}
+
+	public void OnClickedContinue()
+	{
+		ClosePopup((int)ReturnGamePause.Close);
 	}
 }

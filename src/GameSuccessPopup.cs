@@ -27,6 +27,28 @@ public class GameSuccessParam : PopupParam
 	public bool isFirstClear { get { return m_isFirstClear; } }
 }
 
+// 스테이지 성공 : 별, 점수, 첫 클리어
 public class GameSuccessPopup : GameEndPopup
 {
+	public UILabel m_goStageNum;
+	public UILabel m_goGamePoint;
+	public UILabel m_goBestPoint;
+	public UILabel m_goStarCount;
+	public UILabel m_goFirstClear;
+	public UILabel m_goNewBest;
+
+	public override void Init(int panelDepth, PopupParam param)
+	{
+		base.Init(panelDepth, param);
+		GameSuccessParam successParam = (GameSuccessParam)param;
+
+		m_goStageNum.SetParam(successParam.stageNum);
+		m_goGamePoint.SetParam(successParam.gamePoint);
+		m_goBestPoint.SetParam(Mathf.Max(successParam.gamePoint, successParam.beforePoint));
+		m_goStarCount.SetParam(successParam.star);
+		m_goFirstClear.SetKey("61");
+		m_goFirstClear.gameObject.SetActive(successParam.isFirstClear);
+		m_goNewBest.SetKey("62");
+		m_goNewBest.gameObject.SetActive(successParam.gamePoint > successParam.beforePoint);
+	}
 }

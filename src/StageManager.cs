@@ -41,13 +41,16 @@ public class StageManager : MonoBehaviour
 		m_inst = this;
 	}
 
+	// 한번 켜서 Awake 를 부른 뒤 원하는 상태로 둔다
 	public void CreateGameStage(bool active)
 	{
+		m_gameStage.gameObject.SetActive(true);
 		m_gameStage.gameObject.SetActive(active);
 	}
 
 	public void CreateLobbyStage(bool active)
 	{
+		m_lobbyStage.gameObject.SetActive(true);
 		m_lobbyStage.gameObject.SetActive(active);
 	}
 

@@ -11,7 +11,7 @@ public static class UILabelExtension
 		ExLocalize loc = GetLocalize(label);
 		if (string.IsNullOrEmpty(loc.m_key))
 		{
-			label.text = param01 == null ? param00.ToString() : string.Join(" ", new object[] { param00, param01, param02, param03 });
+			label.text = string.Join(" ", System.Array.FindAll(new object[] { param00, param01, param02, param03 }, param => param != null));
 		}
 		loc.SetParam(param00, param01, param02, param03);
 	}
