@@ -3,6 +3,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using UnityEngine;
@@ -91,7 +92,7 @@ public static class Host
 
     static GameObject[] Roots()
     {
-        return new[] { "StageManager", "PopupManager" }.Select(GameObject.Find).Where(go => go != null).ToArray();
+        return new[] { "StageManager", "PopupManager", "UserData" }.Select(GameObject.Find).Where(go => go != null).ToArray();
     }
 
     static string Path(GameObject go, Transform root = null)
@@ -115,6 +116,11 @@ public static class Host
             int index = stages.lobbyStage.m_pageList.m_goCenterOnChild.index;
             text.AppendLine("page: " + (LobbyStage.Page)index);
             root = stages.lobbyStage.pageList.pageList[index].gameObject;
+            text.AppendLine("menu: " + string.Join(" ", stages.lobbyStage.m_pageMenu.m_goButton.Select(b =>
+                b.m_page + (b.m_goIconEnable.activeSelf ? "*" : "") + (b.m_goIconNew.activeSelf ? "(new)" : ""))));
+            foreach (ChapterUserIcon icon in root.GetComponentsInChildren<ChapterUserIcon>())
+                foreach (StageInfo stage in root.GetComponentsInChildren<StageInfo>())
+                    if (stage.transform.localPosition == icon.transform.localPosition) text.AppendLine("  user icon at stage " + stage.stageNum);
         }
         if (stages.currStage == StageManager.StageType.Game) Board(text, stages.gameStage.BlockList);
         Labels(text, root);
@@ -143,11 +149,49 @@ public static class Host
         }
     }
 
+    // Each item made from a prefab (a stage node, a character, a shop item...) on one line: its texts, its
+    // active marks (blank objects shown or hidden), "disabled" for a button that is off; then the other texts.
     static void Labels(StringBuilder text, GameObject root)
     {
+        var marks = root.GetComponentsInChildren<Transform>().Where(t => t.parent == root.transform && IsMark(t.gameObject));
+        if (marks.Any()) text.AppendLine("  marks: " + string.Join(" ", marks.Select(t => "[" + t.name + "]")));
         foreach (LobbyHeart hearts in root.GetComponentsInChildren<LobbyHeart>())
             text.AppendLine("  hearts: " + hearts.m_goHearts.Count(h => h.activeSelf));
+        var all = root.GetComponentsInChildren<Transform>().Where(t => t.gameObject != root && IsItem(t.gameObject)).ToList();
+        var items = all.Where(i => !all.Any(o => o != i && IsUnder(o, i))).ToList();
+        foreach (Transform item in items)
+        {
+            var words = new List<string> { Path(item.gameObject, item.parent) + ":" };
+            words.AddRange(item.GetComponentsInChildren<UILabel>().Where(l => l.text != "").Select(l => l.text));
+            words.AddRange(item.GetComponentsInChildren<Transform>().Where(t => t != item && IsMark(t.gameObject)).Select(t => "[" + t.name + "]"));
+            if (item.GetComponent<UIButton>() is UIButton button && !button.isEnabled) words.Add("disabled");
+            text.AppendLine("  " + string.Join(" ", words));
+        }
         foreach (UILabel label in root.GetComponentsInChildren<UILabel>())
-            if (!string.IsNullOrEmpty(label.text) && label.GetComponentInParent<Block>() == null) text.AppendLine("  " + Path(label.gameObject, root.transform) + ": " + label.text);
+            if (label.text != "" && label.GetComponentInParent<Block>() == null && !items.Any(i => label.transform == i || IsUnder(label.transform, i)))
+                text.AppendLine("  " + Path(label.gameObject, root.transform) + ": " + label.text);
+    }
+
+    static bool IsItem(GameObject go)
+    {
+        return go.name.EndsWith("(Clone)") && go.GetComponent<Popup>() == null && go.GetComponent<PageListPage>() == null
+            && Own<MonoBehaviour>(go).Any(c => c.GetType().Assembly == typeof(GameStage).Assembly && !(c is Block));
+    }
+
+    // A mark: an object only shown or hidden (blank, or a button).
+    static bool IsMark(GameObject go)
+    {
+        return Own<Component>(go).All(c => c is Transform || c is UIButton);
+    }
+
+    static T[] Own<T>(GameObject go)
+    {
+        return go.GetComponentsInChildren<T>(true).Where(c => ((Component)(object)c).gameObject == go).ToArray();
+    }
+
+    static bool IsUnder(Transform t, Transform parent)
+    {
+        for (; t != null; t = t.parent) if (t == parent) return true;
+        return false;
     }
 }

@@ -1,4 +1,4 @@
-// Starts the game: `dotnet run --project example [data folder] [--no-server]`, then reads commands:
+// Starts the game: `dotnet run --project example [data folder] [--no-server] [--ad-fail]`, then reads commands:
 //   call Type.Method [args] | call Type[i].Method [args]   a button press on the active component of that type
 //   touch down|move|up <x> <y>                             a finger on the screen (pixels, 1080 x 1920, origin bottom left)
 //   key escape                                             the back key
@@ -14,6 +14,7 @@ public static class Program
     public static void Main(string[] args)
     {
         string folder = args.FirstOrDefault(a => !a.StartsWith("--")) ?? Path.Combine(AppContext.BaseDirectory, "data");
+        UnityEngine.Advertisements.Advertisement.fail = args.Contains("--ad-fail");
         Host.Start(Path.GetFullPath(folder), startServer: !args.Contains("--no-server"));
         Console.Write(Host.Show());
         string line;

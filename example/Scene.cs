@@ -68,6 +68,8 @@ public static class Scene
 
             StageManager stages = Add<StageManager>("StageManager");
             stages.m_loginStage = Add<LoginStage>("LoginStage", stages.gameObject);
+            stages.m_loginStage.m_prefabSplash = Prefab("Splash");
+            stages.m_loginStage.m_prefabSplash.AddComponent<Animator>();
             stages.m_lobbyStage = BuildLobby(stages.gameObject);
             stages.m_gameStage = BuildGame(stages.gameObject);
             stages.m_lobbyStage.gameObject.SetActive(false);
@@ -105,6 +107,9 @@ public static class Scene
     {
         LobbyHeart hearts = Add<LobbyHeart>("LobbyHeart", parent);
         hearts.m_goHearts = Nodes("Heart", hearts.gameObject, 5);
+        hearts.m_goHeartTime = Node("HeartTime", hearts.gameObject);
+        hearts.m_goHeartTimeLeftTime = Add<UILabel>("LeftTime", hearts.m_goHeartTime);
+        hearts.m_goHeartTimeLeftTime.gameObject.AddComponent<ExLocalize>().m_key = "90";
         return hearts;
     }
 
@@ -121,7 +126,10 @@ public static class Scene
         inven.m_goCollider = Collider(Node("Collider", item), 300, 300);
         chars.m_prefabInvenChar = item;
 
-        chars.m_showInfo = Add<CharInfo>("CharInfo", page);
+        chars.m_goShowInfo = Node("ShowInfo", page);
+        chars.m_goShowInfoEquip = Node("Equip", chars.m_goShowInfo);
+        chars.m_goShowInfoGotoShop = Node("GotoShop", chars.m_goShowInfo);
+        chars.m_showInfo = Add<CharInfo>("CharInfo", chars.m_goShowInfo);
         chars.m_showInfo.goIcon = Many<UISprite>("Icon", chars.m_showInfo.gameObject, 1);
         chars.m_showInfo.goGrade = Nodes("Grade", chars.m_showInfo.gameObject, 3);
         return page;
@@ -297,7 +305,10 @@ public static class Scene
         return prefab;
     }
 
+    // The popups whose users index their arrays; the others are made with AddComponent.
     static void BuildPopupPrefabs()
     {
+        GameObject gacha = Prefab("CharGachaPopup", "Prefabs/Popup/CharGachaPopup");
+        gacha.AddComponent<CharGachaPopup>().m_goGrade = Nodes("Grade", gacha, 3);
     }
 }

@@ -6,6 +6,8 @@ public class CSVInAppPurchaseInfo
 	public int shopOrder;
 	public int nameKey;
 	public string price;
+	public double priceValue;
+	public int coin;
 
 	public CSVInAppPurchaseInfo(CSVRow row)
 	{
@@ -15,5 +17,7 @@ public class CSVInAppPurchaseInfo
 		shopOrder = row.Int("shopOrder");
 		nameKey = row.Int("nameKey");
 		price = row.Str("price");
+		priceValue = row.Float("priceValue");
+		coin = row.Int("coin");
 	}
 }

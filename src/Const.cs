@@ -234,6 +234,7 @@ public class Const
 		SkillTimeTravellerUse,
 		SkillShowPreBallUse,
 		SkillDestroyLine,
+		BonusStageGlow,
 	}
 
 	public enum SoundType
@@ -284,6 +285,7 @@ public class Const
 		GetServerReward,
 		GetShowAd,
 		GetTestCode,
+		GetPurchase,
 		UseCharGacha,
 		UseSkill,
 		UseSkillUpgrade,

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-// 팝업 생성, 깊이 순서, 대기열, 로딩
+// 팝업 생성, 깊이 순서(나중 팝업이 위), 로딩
 public class PopupManager : MonoBehaviour
 {
 	public enum PopupType
@@ -46,7 +46,6 @@ public class PopupManager : MonoBehaviour
 	}
 
 	private List<Popup> m_popupList = new List<Popup>();
-	private List<PopupParam> m_queue = new List<PopupParam>();
 	private int m_loadingCount;
 
 	public bool isPopupEmpty { get { return m_popupList.Count == 0; } }
@@ -63,26 +62,14 @@ public class PopupManager : MonoBehaviour
 			Destroy(m_popupList[i].gameObject);
 		}
 		m_popupList.Clear();
-		m_queue.Clear();
 		m_loadingCount = 0;
 	}
 
-	void Update()
-	{
-		// 대기중인 팝업은 열린 팝업이 없을 때 띄운다
-		if (m_queue.Count > 0 && isPopupEmpty)
-		{
-			PopupParam param = m_queue[0];
-			m_queue.RemoveAt(0);
-			OpenPopup(param);
-		}
-	}
-
+	// 쌓지 않는 팝업(isAddQueue = false)은 같은 팝업이 열려 있으면 다시 열지 않는다
 	public void AddPopup(PopupParam param, bool isAddQueue = true)
 	{
-		if (isAddQueue && (isPopupEmpty == false || m_queue.Count > 0))
+		if (isAddQueue == false && IsActivePopup(param.popupType))
 		{
-			m_queue.Add(param);
 			return;
 		}
 		OpenPopup(param);

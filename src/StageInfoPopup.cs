@@ -18,6 +18,33 @@ public class StageInfoParam : PopupParam
 	public int starCount { get { return m_starCount; } }
 }
 
+// 스테이지 정보 : 최고 점수와 별, 시작 (하트가 없으면 하트 충전)
 public class StageInfoPopup : Popup
 {
+	public UILabel m_goStageNum;
+	public UILabel m_goGamePoint;
+	public UILabel m_goStarCount;
+
+	private int m_stageNum;
+
+	public override void Init(int panelDepth, PopupParam param)
+	{
+		base.Init(panelDepth, param);
+		StageInfoParam stageParam = (StageInfoParam)param;
+		m_stageNum = stageParam.stageNum;
+		m_goStageNum.SetParam(stageParam.stageNum);
+		m_goGamePoint.SetParam(stageParam.gamePoint);
+		m_goStarCount.SetParam(stageParam.starCount);
+	}
+
+	public void OnClickedPlay()
+	{
+		if (UserData.Inst.GetHeartCount() == 0)
+		{
+			PopupManager.Inst.AddPopup(new PopupParam(PopupManager.PopupType.HeartCharge), false);
+			return;
+		}
+		ClosePopup(ReturnOk);
+		LobbyStage.Inst.DoPlayStage(m_stageNum);
+	}
 }
