@@ -174,7 +174,7 @@ public static class Host
 
     static bool IsItem(GameObject go)
     {
-        return go.name.EndsWith("(Clone)") && go.GetComponent<Popup>() == null && go.GetComponent<PageListPage>() == null
+        return go.name.EndsWith("(Clone)") && go.GetComponent<Popup>() == null && go.GetComponent<EffectParticle>() == null && go.GetComponent<PageListPage>() == null
             && Own<MonoBehaviour>(go).Any(c => c.GetType().Assembly == typeof(GameStage).Assembly && !(c is Block));
     }
 

@@ -3,10 +3,13 @@
 // Only what carries behaviour or a value is set; the engine stand-in fills the other serialized fields with
 // blank objects, as empty scene nodes.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 public static class Scene
 {
+    static readonly List<SkillButton> lobbySkillButtons = new List<SkillButton>();
+
     static GameObject Node(string name, GameObject parent = null, bool active = true)
     {
         var go = new GameObject(name);
@@ -49,6 +52,7 @@ public static class Scene
     /// <summary>Builds the scene with the game server of the given type (LocalTestServer by default).</summary>
     public static void Build(NetworkManager.GameServerType serverType = NetworkManager.GameServerType.LocalTestServer)
     {
+        lobbySkillButtons.Clear();
         Engine.LoadScene(() =>
         {
             Add<SystemManager>("SystemManager");
@@ -77,6 +81,8 @@ public static class Scene
 
             BuildPopupPrefabs();
         });
+        // The lobby's skill buttons show a slot; their prefab holds no charge effect.
+        foreach (SkillButton button in lobbySkillButtons) button.m_goEffectSkillEnable = null;
     }
 
     static LobbyStage BuildLobby(GameObject parent)
@@ -92,7 +98,7 @@ public static class Scene
         pages.m_parentPage = Node("Pages", pages.m_goScrollView.gameObject);
         pages.m_parentPage.AddComponent<UIGrid>();
         pages.m_goCenterOnChild = pages.m_parentPage.AddComponent<UICenterOnChild>();
-        pages.m_prefabPage = new[] { CharPage(), Prefab("PageSkill").AddComponent<PageSkill>().gameObject, ChapterPage(), ShopPage(), ChallengePage() };
+        pages.m_prefabPage = new[] { CharPage(), SkillPage(), ChapterPage(), ShopPage(), ChallengePage() };
         pages.m_prefabPageChapterDev = Prefab("PageChapterDev");
         pages.m_prefabPageChapterDev.AddComponent<PageChapterDev>();
 
@@ -132,6 +138,20 @@ public static class Scene
         chars.m_showInfo = Add<CharInfo>("CharInfo", chars.m_goShowInfo);
         chars.m_showInfo.goIcon = Many<UISprite>("Icon", chars.m_showInfo.gameObject, 1);
         chars.m_showInfo.goGrade = Nodes("Grade", chars.m_showInfo.gameObject, 3);
+        return page;
+    }
+
+    static GameObject SkillPage()
+    {
+        GameObject page = Prefab("PageSkill");
+        PageSkill skills = page.AddComponent<PageSkill>();
+        skills.m_parentInvenSkill = Node("InvenSkills", page);
+        skills.m_parentInvenSkill.AddComponent<UIGrid>().maxPerLine = 3;
+        GameObject item = Prefab("InvenSkill");
+        item.AddComponent<InvenSkill>().m_goCollider = Collider(Node("Collider", item), 300, 300);
+        skills.m_prefabInvenSkill = item;
+        skills.m_goSkillSlot = Many<SkillButton>("SkillSlot", page, GameUserData.EquippedSkillMaxSlot);
+        lobbySkillButtons.AddRange(skills.m_goSkillSlot);
         return page;
     }
 
@@ -193,6 +213,7 @@ public static class Scene
         PageChallenge challenge = page.AddComponent<PageChallenge>();
         challenge.m_heartUI = Hearts(page);
         challenge.m_goSkillButton = Many<SkillButton>("SkillButton", page, GameUserData.EquippedSkillMaxSlot);
+        lobbySkillButtons.AddRange(challenge.m_goSkillButton);
         return page;
     }
 
@@ -219,6 +240,8 @@ public static class Scene
         pool.m_prefabBlockBoxSpecial = BoxPrefab<BlockBoxSpecial>("BlockBoxSpecial");
         pool.m_prefabBlockItem = PassPrefab<BlockItem>("BlockItem", b => b.m_goIcon = Node("Icon", b.gameObject));
         pool.m_prefabBlockCoin = PassPrefab<BlockCoin>("BlockCoin", b => b.m_goIcon = Node("Icon", b.gameObject));
+        pool.m_prefabBlockGuard = BoxPrefab<BlockBox>("BlockGuard");
+        pool.m_prefabBlockGuard.GetComponent<BlockBox>().m_goCollider.layer = LayerBlockGuard;
 
         game.m_goUserBallShotPos = Add<UserBallShotPos>("UserBallShotPos", map);
         game.m_goUserBallShotPos.transform.localPosition = launcher;
@@ -291,16 +314,27 @@ public static class Scene
         return prefab;
     }
 
+    // The layers that do not meet, as the project's physics settings hold them: a ball passes guard blocks,
+    // but its guard collider, on once the ball has left the launcher, meets only them.
+    const int LayerBall = 8, LayerBlockGuard = 9, LayerBallGuard = 10;
+
     static GameObject BallPrefab<T>(string name, bool trigger) where T : Ball
     {
+        Physics2D.IgnoreLayerCollision(LayerBall, LayerBlockGuard);
+        Physics2D.IgnoreLayerCollision(LayerBallGuard, 0);
         GameObject prefab = Prefab(name);
         prefab.tag = "Ball";
+        prefab.layer = LayerBall;
         prefab.AddComponent<Rigidbody2D>();
         var circle = prefab.AddComponent<CircleCollider2D>();
         circle.radius = 15;
         circle.isTrigger = trigger;
         T ball = prefab.AddComponent<T>();
-        ball.m_colliderList = new[] { circle };
+        ball.m_goColliderWithBlockBoxGuard = Node("GuardCollider", prefab);
+        ball.m_goColliderWithBlockBoxGuard.layer = LayerBallGuard;
+        var guard = ball.m_goColliderWithBlockBoxGuard.AddComponent<CircleCollider2D>();
+        guard.radius = 15;
+        ball.m_colliderList = new[] { circle, guard };
         prefab.AddComponent<BallCollider>();
         return prefab;
     }

@@ -77,6 +77,23 @@ public class BlockBox : Block
 		int damage = Mathf.Min(m_hp, ball.power);
 		GameStage.Inst.AddGamePoint(GameStage.GamePointEvent.BoxHit, damage);
 		Damage(damage);
+
+		// 클레이모어 : 맞은 블록 둘레의 블록도 터진다
+		CSVSkillInfo skill = GameStage.Inst.csvSkillInfo;
+		if (skill.skillType == (int)Const.SkillType.ClaymoreBall && ball.ignoreSkill == false)
+		{
+			GameStage.Inst.ShowSkillEffectClaymoreBallDestroy(transform.position);
+			for (int y = (int)m_posInBlockList.y - 1; y <= (int)m_posInBlockList.y + 1; y++)
+			{
+				for (int x = (int)m_posInBlockList.x - 1; x <= (int)m_posInBlockList.x + 1; x++)
+				{
+					if (x >= 0 && x < GameStage.BBTAN_BLOCK_COUNT_X && y >= 0 && y < GameStage.BBTAN_BLOCK_COUNT_Y && (x != (int)m_posInBlockList.x || y != (int)m_posInBlockList.y))
+					{
+						GameStage.Inst.BlockList.DamageBlock(x, y, skill.param[0].Data);
+					}
+				}
+			}
+		}
 	}
 
 	public void Damage(int damage)

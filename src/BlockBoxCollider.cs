@@ -7,7 +7,7 @@ public class BlockBoxCollider : MonoBehaviour
 
 	void OnCollisionEnter2D(Collision2D other)
 	{
-		BallCollider ball = other.gameObject.GetComponent<BallCollider>();
+		BallCollider ball = other.gameObject.GetComponentInParent<BallCollider>();
 		if (ball != null && ball.ball.isPreviewBall == false)
 		{
 			blockBox.Hit(ball.ball);

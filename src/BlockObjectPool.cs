@@ -9,6 +9,7 @@ public class BlockObjectPool : MonoBehaviour
 	public GameObject m_prefabBlockBoxSpecial;
 	public GameObject m_prefabBlockItem;
 	public GameObject m_prefabBlockCoin;
+	public GameObject m_prefabBlockGuard;	// 수비 블록 : 아래에서 올라가는 공은 지나간다
 
 	private Dictionary<Type, Stack<Block>> m_free = new Dictionary<Type, Stack<Block>>();
 
@@ -26,6 +27,9 @@ public class BlockObjectPool : MonoBehaviour
 			break;
 		case Const.BlockType.Coin:
 			prefab = m_prefabBlockCoin;
+			break;
+		case Const.BlockType.BoxGuard:
+			prefab = m_prefabBlockGuard;
 			break;
 		default:
 			prefab = m_prefabBlockBox;

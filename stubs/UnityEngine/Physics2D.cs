@@ -1,6 +1,7 @@
 // Stand-in for Unity's 2D physics: bodies moved at each fixed step; a moving circle collider bounces off box colliders
 // without losing speed (OnCollisionEnter2D to both objects) or passes a trigger (OnTriggerEnter2D to both).
-// Boxes are axis-aligned, circles do not meet circles: enough for balls, blocks and walls.
+// Boxes are axis-aligned, circles do not meet circles: enough for balls, blocks and walls. The layers that do not
+// meet are set as the project's settings set them (IgnoreLayerCollision).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -32,40 +33,51 @@ namespace UnityEngine
     public static class Physics2D
     {
         static readonly HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
+        static readonly HashSet<(int, int)> ignored = new HashSet<(int, int)>();
+
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            if (ignore) { ignored.Add((layer1, layer2)); ignored.Add((layer2, layer1)); }
+            else { ignored.Remove((layer1, layer2)); ignored.Remove((layer2, layer1)); }
+        }
 
         internal static void Simulate(float dt)
         {
             var boxes = new List<BoxCollider2D>();
-            var bodies = new List<(Rigidbody2D, CircleCollider2D)>();
+            var bodies = new List<Rigidbody2D>();
             foreach (GameObject go in Engine.SceneObjects())
             {
                 if (!go.activeInHierarchy) continue;
                 foreach (Component c in go.components)
                 {
                     if (c is BoxCollider2D box && box.enabled) boxes.Add(box);
-                    else if (c is Rigidbody2D body && go.GetComponent<CircleCollider2D>() is CircleCollider2D circle && circle.enabled) bodies.Add((body, circle));
+                    else if (c is Rigidbody2D body) bodies.Add(body);
                 }
             }
             var stillTouching = new HashSet<(Collider2D, Collider2D)>();
-            foreach (var (body, circle) in bodies)
+            foreach (Rigidbody2D body in bodies)
             {
                 Transform t = body.transform;
-                float radius = circle.radius * Mathf.Abs(t.lossyScale.x);
+                CircleCollider2D[] circles = body.GetComponentsInChildren<CircleCollider2D>();
+                if (circles.Length == 0) continue;
                 float distance = body.velocity.magnitude * dt;
-                int steps = Mathf.Max(1, Mathf.CeilToInt(distance / Mathf.Max(1e-3f, radius * 0.5f)));
+                int steps = Mathf.Max(1, Mathf.CeilToInt(distance / Mathf.Max(1e-3f, circles[0].radius * Mathf.Abs(t.lossyScale.x) * 0.5f)));
                 for (int s = 0; s < steps && body.gameObject.activeInHierarchy; s++)
                 {
                     t.position = (Vector2)t.position + body.velocity * (dt / steps);
+                    foreach (CircleCollider2D circle in circles)
                     foreach (BoxCollider2D box in boxes)
                     {
-                        if (!box.gameObject.activeInHierarchy || !body.gameObject.activeInHierarchy) continue;
-                        Vector2 center = (Vector2)t.position + circle.offset;
+                        if (!box.gameObject.activeInHierarchy || !circle.gameObject.activeInHierarchy || !circle.enabled) continue;
+                        if (ignored.Contains((circle.gameObject.layer, box.gameObject.layer))) continue;
+                        float radius = circle.radius * Mathf.Abs(circle.transform.lossyScale.x);
+                        Vector2 center = (Vector2)circle.transform.position + circle.offset;
                         if (!Overlap(box, center, radius, out Vector2 normal, out float depth)) continue;
                         var pair = (circle as Collider2D, box as Collider2D);
                         stillTouching.Add(pair);
                         if (circle.isTrigger || box.isTrigger)
                         {
-                            if (touching.Add(pair)) { Send(circle, box, "OnTriggerEnter2D", box); Send(box, circle, "OnTriggerEnter2D", circle); }
+                            if (touching.Add(pair)) { Send(circle, body, "OnTriggerEnter2D", box); Send(box, null, "OnTriggerEnter2D", circle); }
                             continue;
                         }
                         t.position = (Vector2)t.position + normal * depth;
@@ -73,8 +85,8 @@ namespace UnityEngine
                         if (into < 0) body.velocity -= normal * (2 * into);
                         if (touching.Add(pair))
                         {
-                            Send(circle, box, "OnCollisionEnter2D", new Collision2D { collider = box });
-                            Send(box, circle, "OnCollisionEnter2D", new Collision2D { collider = circle });
+                            Send(circle, body, "OnCollisionEnter2D", new Collision2D { collider = box });
+                            Send(box, null, "OnCollisionEnter2D", new Collision2D { collider = circle });
                         }
                     }
                 }
@@ -82,9 +94,11 @@ namespace UnityEngine
             touching.IntersectWith(stillTouching);
         }
 
-        static void Send(Collider2D to, Collider2D other, string message, object arg)
+        // To the collider's object, and to its body's object when that is another one.
+        static void Send(Collider2D to, Rigidbody2D body, string message, object arg)
         {
             if (to.gameObject.activeInHierarchy) to.gameObject.SendMessage(message, arg);
+            if (body != null && body.gameObject != to.gameObject && body.gameObject.activeInHierarchy) body.gameObject.SendMessage(message, arg);
         }
 
         // Circle against an axis-aligned box in world space: the push-out normal and depth.
