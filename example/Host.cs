@@ -132,7 +132,7 @@ public static class Host
         return text.ToString();
     }
 
-    // The 9 x 7 board, top row first: a box's number, + an item, $ a coin, . nothing.
+    // The 9 x 7 board, top row first: a box's number (and colour), + an item, $ a coin, . nothing.
     static void Board(StringBuilder text, BlockList blocks)
     {
         text.AppendLine("board:");
@@ -142,7 +142,7 @@ public static class Host
             for (int x = 0; x < GameStage.BBTAN_BLOCK_COUNT_X; x++)
             {
                 Block block = blocks.list[y, x].block;
-                string cell = block is BlockBox box ? (box.hp > 0 ? box.hp.ToString() : ".") : block is BlockItem ? "+" : block is BlockCoin ? "$" : ".";
+                string cell = block is BlockBox box ? (box.hp > 0 ? box.hp + Colour(box.color) : ".") : block is BlockItem ? "+" : block is BlockCoin ? "$" : ".";
                 row.Append(cell.PadLeft(4));
             }
             text.AppendLine(row.ToString());
@@ -151,6 +151,12 @@ public static class Host
 
     // Each item made from a prefab (a stage node, a character, a shop item...) on one line: its texts, its
     // active marks (blank objects shown or hidden), "disabled" for a button that is off; then the other texts.
+    // A challenge box's colour: the first letter of its name.
+    static string Colour(Const.ChallengeColor color)
+    {
+        return color == Const.ChallengeColor.None ? "" : color.ToString().Substring(0, 1).ToLowerInvariant();
+    }
+
     static void Labels(StringBuilder text, GameObject root)
     {
         var marks = root.GetComponentsInChildren<Transform>().Where(t => t.parent == root.transform && IsMark(t.gameObject));

@@ -1882,10 +1882,6 @@ public class GameStage : MonoBehaviour
 			UserData.Inst.SetChallengeRecord(m_turn);
 			m_challengeBest = true;
 		}
-		else
-		{
-			m_challengeBest = false;
-		}
 		UserData.Inst.Save();
 		UserData.Inst.SaveToServer(all: false);
 

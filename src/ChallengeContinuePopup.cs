@@ -1,0 +1,23 @@
+using UnityEngine;
+
+// 도전 모드 이어하기 : 광고를 보고 이어하기(0), 그만하기
+public class ChallengeContinuePopup : Popup
+{
+	public UILabel m_goText;
+
+	public override void Init(int panelDepth, PopupParam param)
+	{
+		base.Init(panelDepth, param);
+		m_goText.SetKey("71");
+	}
+
+	public void OnClickedContinue()
+	{
+		ClosePopup(0);
+	}
+
+	public void OnClickedGiveUp()
+	{
+		ClosePopup(ReturnOk);
+	}
+}
