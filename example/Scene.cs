@@ -344,5 +344,20 @@ public static class Scene
     {
         GameObject gacha = Prefab("CharGachaPopup", "Prefabs/Popup/CharGachaPopup");
         gacha.AddComponent<CharGachaPopup>().m_goGrade = Nodes("Grade", gacha, 3);
+
+        GameObject ranking = Prefab("ChallengeRankPopup", "Prefabs/Popup/ChallengeRankPopup");
+        ChallengeRankPopup rankPopup = ranking.AddComponent<ChallengeRankPopup>();
+        rankPopup.m_parentRank = Node("Ranks", ranking);
+        rankPopup.m_goGrid = rankPopup.m_parentRank.AddComponent<UIGrid>();
+        rankPopup.m_goGrid.maxPerLine = 1;
+        GameObject rankPrefab = Prefab("ChallengeRank");
+        ChallengeRank rank = rankPrefab.AddComponent<ChallengeRank>();
+        rank.m_goSkillEmpty = Nodes("SkillEmpty", rankPrefab, 4);
+        rank.m_goSkillEmptyBg = Many<UISprite>("SkillEmptyBg", rankPrefab, 4);
+        rank.m_goSkillEmptyNum = Many<UILabel>("SkillEmptyNum", rankPrefab, 4);
+        rank.m_goSkillEquip = Nodes("SkillEquip", rankPrefab, 4);
+        rank.m_goSkillIcon = Many<UISprite>("SkillIcon", rankPrefab, 4);
+        rank.m_colorText = rank.m_colorBg = rank.m_colorBgLine = rank.m_colorBgSkill = rank.m_colorSkillEmptyBg = rank.m_colorSkillEmptyNum = new[] { Color.white, Color.white, Color.white };
+        rankPopup.m_prefabChallengeRank = rankPrefab;
     }
 }

@@ -241,7 +241,7 @@ public class UserAchievement
         {
             if ( achiInfo[i].achiType == (int)type )
             {
-                if ( IsAlreadyComplete( i ) )
+                if ( IsAlreadyComplete( achiInfo[i].key ) )
                 {
                     continue;
                 }

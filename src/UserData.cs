@@ -391,7 +391,7 @@ public class UserData : MonoBehaviour
 		m_friend.Save();
 		m_log.Save();
 		m_purchaseLog.Save();
-		m_achievement.Load();
+		m_achievement.Save();
 		m_userStuff.Save();
 		SecurityPlayerPrefs.Save();
 	}

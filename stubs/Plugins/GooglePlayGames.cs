@@ -22,7 +22,8 @@ namespace GooglePlayGames
     public class PlayGamesPlatform : ISocialPlatform
     {
         public static PlayGamesPlatform Instance { get; } = new PlayGamesPlatform();
-        public static void Activate() { Social.Active = Instance; }
+        // Activated, it signs in the device's player.
+        public static void Activate() { Social.Active = Instance; Instance.localUser.Authenticate(ok => { }); }
 
         public ILocalUser localUser { get; private set; } = new PlayGamesLocalUser();
         /// <summary>Achievements reported complete, in order; scores reported per board.</summary>
@@ -31,7 +32,7 @@ namespace GooglePlayGames
 
         public void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
-            if (progress >= 100 && !achievements.Contains(achievementID)) achievements.Add(achievementID);
+            if (progress >= 100) achievements.Add(achievementID);
             callback(true);
         }
         public void ReportScore(long score, string board, Action<bool> callback) { scores[board] = score; callback(true); }
