@@ -92,7 +92,7 @@ public static class Host
 
     static GameObject[] Roots()
     {
-        return new[] { "StageManager", "PopupManager", "UserData" }.Select(GameObject.Find).Where(go => go != null).ToArray();
+        return new[] { "StageManager", "PopupManager", "UserData", "NetworkManager" }.Select(GameObject.Find).Where(go => go != null).ToArray();
     }
 
     static string Path(GameObject go, Transform root = null)

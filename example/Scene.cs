@@ -100,7 +100,13 @@ public static class Scene
         pages.m_goCenterOnChild = pages.m_parentPage.AddComponent<UICenterOnChild>();
         pages.m_prefabPage = new[] { CharPage(), SkillPage(), ChapterPage(), ShopPage(), ChallengePage() };
         pages.m_prefabPageChapterDev = Prefab("PageChapterDev");
-        pages.m_prefabPageChapterDev.AddComponent<PageChapterDev>();
+        PageChapterDev dev = pages.m_prefabPageChapterDev.AddComponent<PageChapterDev>();
+        dev.m_parentStageButton = Node("StageButtons", dev.gameObject);
+        dev.m_goGrid = dev.m_parentStageButton.AddComponent<UIGrid>();
+        dev.m_goGrid.maxPerLine = 5;
+        dev.m_prefabStageButton = Prefab("StageButton");
+        dev.m_prefabStageButton.AddComponent<StageButton>();
+        Collider(dev.m_prefabStageButton, 180, 180);
 
         PageMenu menu = Add<PageMenu>("PageMenu", lobby.gameObject);
         lobby.m_pageMenu = menu;
@@ -212,6 +218,8 @@ public static class Scene
         GameObject page = Prefab("PageChallenge");
         PageChallenge challenge = page.AddComponent<PageChallenge>();
         challenge.m_heartUI = Hearts(page);
+        // The developers' panel, hidden until its button (PageChallenge.OnClickedTest) shows it.
+        challenge.m_goTest = Add<_TestClearStageNum>("TestPanel", page).gameObject;
         challenge.m_goSkillButton = Many<SkillButton>("SkillButton", page, GameUserData.EquippedSkillMaxSlot);
         lobbySkillButtons.AddRange(challenge.m_goSkillButton);
         return page;
