@@ -142,7 +142,7 @@ public static class Host
             for (int x = 0; x < GameStage.BBTAN_BLOCK_COUNT_X; x++)
             {
                 Block block = blocks.list[y, x].block;
-                string cell = block is BlockBox box ? (box.hp > 0 ? box.hp + Colour(box.color) : ".") : block is BlockItem ? "+" : block is BlockCoin ? "$" : ".";
+                string cell = block is BlockBox box ? (box.hp > 0 ? box.hp + Colour(box.color) : ".") : block is BlockCoin ? "$" : block is BlockItem ? "+" : ".";
                 row.Append(cell.PadLeft(4));
             }
             text.AppendLine(row.ToString());

@@ -18,14 +18,25 @@ public class BlockItem : Block
 		return m_used;
 	}
 
+	// 미리보기 공은 지나가기만 한다
 	void OnTriggerEnter2D(Collider2D other)
 	{
 		BallCollider ballCollider = other.GetComponent<BallCollider>();
-		if (ballCollider == null || ballCollider.ball.isPreviewBall || m_csvBlockInfo == null)
+		if (ballCollider != null && ballCollider.ball.isPreviewBall == false)
 		{
-			return;
+			OnBall(ballCollider.ball);
 		}
-		Ball ball = ballCollider.ball;
+	}
+
+	// 아이콘을 감추고 턴이 끝나면 치운다
+	protected void SetUsed()
+	{
+		m_used = true;
+		m_goIcon.SetActive(false);
+	}
+
+	protected virtual void OnBall(Ball ball)
+	{
 		int x = (int)m_posInBlockList.x;
 		int y = (int)m_posInBlockList.y;
 		BlockList blockList = GameStage.Inst.BlockList;
@@ -35,7 +46,7 @@ public class BlockItem : Block
 		case Const.ItemType.AddBall:
 			if (m_used == false)
 			{
-				m_goIcon.SetActive(false);
+				SetUsed();
 				GameStage.Inst.AddBall(transform.position, UserData.Inst.charId, m_csvBlockInfo.param[0].Data, 1);
 			}
 			break;

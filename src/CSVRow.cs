@@ -20,7 +20,7 @@ public class CSVRow
 		string[] names = lines[0].Split(',');
 		for (int i = 1; i < lines.Length; i++)
 		{
-			if (lines[i].Trim().Length == 0 || lines[i].StartsWith("#"))
+			if (lines[i].Trim().Length == 0)
 			{
 				continue;
 			}

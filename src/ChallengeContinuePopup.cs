@@ -1,15 +1,9 @@
 using UnityEngine;
 
 // 도전 모드 이어하기 : 광고를 보고 이어하기(0), 그만하기
-public class ChallengeContinuePopup : Popup
+public class ChallengeContinuePopup : TextPopup
 {
-	public UILabel m_goText;
-
-	public override void Init(int panelDepth, PopupParam param)
-	{
-		base.Init(panelDepth, param);
-		m_goText.SetKey("71");
-	}
+	protected override string TextKey { get { return "71"; } }
 
 	public void OnClickedContinue()
 	{

@@ -1,15 +1,9 @@
 using UnityEngine;
 
 // 평가 : 평가하기(마켓), 나중에, 다시 보지 않기
-public class RatingPopup : Popup
+public class RatingPopup : TextPopup
 {
-	public UILabel m_goText;
-
-	public override void Init(int panelDepth, PopupParam param)
-	{
-		base.Init(panelDepth, param);
-		m_goText.SetKey("68");
-	}
+	protected override string TextKey { get { return "68"; } }
 
 	public void OnClickedRate()
 	{

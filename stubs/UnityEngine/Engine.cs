@@ -74,6 +74,7 @@ namespace UnityEngine
 
             foreach (MonoBehaviour mb in behaviours.ToArray())
                 if (mb.awoken && !mb.started && mb.isActiveAndEnabled) { mb.started = true; Call(mb, "Start"); }
+            behaviours.RemoveAll(b => b.m_destroyed);
 
             fixedAccumulator += Time.deltaTime;
             while (fixedAccumulator >= Time.fixedDeltaTime)
@@ -153,7 +154,6 @@ namespace UnityEngine
                 if (!phases.TryGetValue(phase, out var list)) phases[phase] = list = new List<MonoBehaviour>();
                 if (FindMethod(mb.GetType(), phase) != null) list.Add(mb);
             }
-            behaviours.RemoveAll(b => b.m_destroyed);
         }
 
         static void Wake(Behaviour b)

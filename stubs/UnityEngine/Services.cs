@@ -41,10 +41,9 @@ namespace UnityEngine
             get { return m_persistentDataPath ?? (persistentDataPath = Path.Combine(AppContext.BaseDirectory, "data")); }
             set { m_persistentDataPath = value; Directory.CreateDirectory(value); PlayerPrefs.Load(); }
         }
-        /// <summary>Where the game asked to go: the market, a web page.</summary>
-        public static string openedURL;
+        /// <summary>Set when the game quits.</summary>
         public static bool quit;
-        public static void OpenURL(string url) { openedURL = url; Debug.Log("[Application] OpenURL " + url); }
+        public static void OpenURL(string url) { Debug.Log("[Application] OpenURL " + url); }
         public static void Quit() { quit = true; Debug.Log("[Application] Quit"); }
     }
 
@@ -110,14 +109,13 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         public string text { get; internal set; }
-        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
     }
 
     public static class Resources
     {
         internal static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
-        /// <summary>The game's Resources folder (text assets); beside the program by default.</summary>
-        public static string folder = Path.Combine(AppContext.BaseDirectory, "Resources");
+        // The game's Resources folder (text assets), beside the program.
+        static readonly string folder = Path.Combine(AppContext.BaseDirectory, "Resources");
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }
         public static Object Load(string path, Type type)
