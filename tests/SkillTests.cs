@@ -37,9 +37,10 @@ public class SkillTests
     [Fact]
     public void SkillIsBoughtLevelledEquippedAndShownInTheStageSlot()
     {
+        StartLobby(10, 0);
         int price1 = CSVManager.Inst.GetSkillInfo((int)Const.SkillType.Shrink, 1).price;
         int price2 = CSVManager.Inst.GetSkillInfo((int)Const.SkillType.Shrink, 2).price;
-        StartLobby(10, price1 + 10);
+        UserData.Inst.ResetCoin(price1 + 10, Const.LogCoin.GetTestCode);
         Host.Run("call LobbyStage.SetPage Skill");
         PageSkill page = StageManager.Inst.lobbyStage.GetComponentsInChildren<PageSkill>()[0];
 

@@ -9,10 +9,13 @@ public static class TestGame
         return Path.Combine(Path.GetTempPath(), "bbtan-tests", Path.GetRandomFileName());
     }
 
-    public static void Start(string folder = null, bool startServer = true)
+    /// <summary>The tests need a server stand-in of their own: one already listening on localhost:80 fails them here.</summary>
+    public static void Start(string folder = null)
     {
         Debug.output = null;
-        Host.Start(folder ?? NewFolder(), startServer);
+        if ((Host.server ??= GameServer.StartIfNoneListening()) == null)
+            throw new System.InvalidOperationException("A server already listens on localhost:80; stop it: the tests start their own server stand-in.");
+        Host.Start(folder ?? NewFolder());
     }
 
     public static T Find<T>(string name) where T : Component
