@@ -137,7 +137,7 @@ public class PopupManager : MonoBehaviour
 		return GetPopup(type) != null;
 	}
 
-	// 가장 위의 팝업을 취소로 닫는다. 로딩중에는 닫지 않는다.
+	// 가장 위의 팝업을 취소로 닫는다. 0 이 실행인 팝업은 다른 버튼(1)으로 닫는다. 로딩, 약관은 닫지 않는다.
 	public bool TryClosePopupAtLast()
 	{
 		if (m_popupList.Count == 0)
@@ -145,9 +145,9 @@ public class PopupManager : MonoBehaviour
 			return false;
 		}
 		Popup popup = m_popupList[m_popupList.Count - 1];
-		if (popup.popupType != PopupType.Loading)
+		if (popup.popupType != PopupType.Loading && popup.popupType != PopupType.Terms)
 		{
-			popup.ClosePopup(Popup.ReturnCancel);
+			popup.ClosePopup(popup is FacebookLinkNoticePopup || popup is GotoMarketPopup || popup is ChallengeContinuePopup ? Popup.ReturnOk : Popup.ReturnCancel);
 		}
 		return true;
 	}

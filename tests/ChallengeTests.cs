@@ -87,4 +87,15 @@ public class ChallengeTests
         Assert.True(UserData.Inst.challenge.record > firstRecord);
         Assert.True(EndPopup().m_goTurnBest.activeSelf);
     }
+
+    [Fact]
+    public void BackKeyOnTheContinuePopupGivesUpWithoutTheAd()
+    {
+        StartChallenge();
+        Lose();
+        Host.Run("key escape");
+
+        Assert.False(PopupManager.Inst.IsActivePopup(PopupManager.PopupType.ChallengeContinue));
+        Assert.NotNull(EndPopup());
+    }
 }
