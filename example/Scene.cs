@@ -367,5 +367,14 @@ public static class Scene
         rank.m_goSkillIcon = Many<UISprite>("SkillIcon", rankPrefab, 4);
         rank.m_colorText = rank.m_colorBg = rank.m_colorBgLine = rank.m_colorBgSkill = rank.m_colorSkillEmptyBg = rank.m_colorSkillEmptyNum = new[] { Color.white, Color.white, Color.white };
         rankPopup.m_prefabChallengeRank = rankPrefab;
+
+        GameObject stageInfo = Prefab("StageInfoPopup", "Prefabs/Popup/StageInfoPopup");
+        StageInfoPopup stagePopup = stageInfo.AddComponent<StageInfoPopup>();
+        stagePopup.m_parentRank = Node("Ranks", stageInfo);
+        stagePopup.m_goGrid = stagePopup.m_parentRank.AddComponent<UIGrid>();
+        stagePopup.m_goGrid.maxPerLine = 1;
+        GameObject friendRanking = Prefab("FriendRanking");
+        friendRanking.AddComponent<FriendRanking>().m_goRanking = Nodes("Ranking", friendRanking, 3);
+        stagePopup.m_prefabFriendRanking = friendRanking;
     }
 }

@@ -71,4 +71,29 @@ public class FacebookTests
         Assert.Equal(new[] { "ACHIEVEMENT_STAGE_1" }, PlayGamesPlatform.Instance.achievements);
         Assert.Equal(1, PlayGamesPlatform.Instance.scores["LEADERBOARD_ID_PLACEHOLDER"]);
     }
+
+    static string StageInfoPopupOfStage2(int gamePoint)
+    {
+        Host.Run("call LoginStage.OnClickedPlay");
+        UserData.Inst.TestChangeClearStageNum(2);
+        UserData.Inst.UpdateGamePoint(2, gamePoint);
+        Host.Run("call StageInfo[1].OnClicked");
+        Host.Wait(1);
+        return Host.Show();
+    }
+
+    [Fact]
+    public void StageInfoRanksTheFriendsAndThePlayerByPointsForALinkedPlayerOnly()
+    {
+        LinkAtLogin(TestGame.NewFolder(), Account("2012", "Bob", "1011", "Alice"));
+        UserData.Inst.UpdateGamePoint(2, 1500);
+        UserData.Inst.SaveToServer(true);
+        Host.Wait(1);
+
+        LinkAtLogin(TestGame.NewFolder(), Account("1011", "Alice", "2012", "Bob"));
+        Assert.Contains("FriendRanking: Bob 1500 [Ranking0]\n  FriendRanking: Alice 900 [Ranking1]\n", StageInfoPopupOfStage2(900));
+
+        LinkAtLogin(TestGame.NewFolder(), null);
+        Assert.DoesNotContain("FriendRanking", StageInfoPopupOfStage2(900));
+    }
 }
