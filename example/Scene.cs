@@ -238,7 +238,8 @@ public static class Scene
         Wall(map, "WallRight", GameStage.BBTAN_MAP_WIDTH + 50, -693, 100, 1600, false);
         Wall(map, "WallTop", 540, 50, 1280, 100, false);
         Wall(map, "WallBottom", 540, -GameStage.BBTAN_MAP_HEIGHT - 50, 1280, 100, false);
-        Wall(map, "WallHidden", 540, -GameStage.BBTAN_MAP_HEIGHT + 50, 1080, 20, true).AddComponent<WallHidden>();
+        // Above the last row, where guard blocks stand: a ball turns its guard collider on once it has left them.
+        Wall(map, "WallHidden", 540, -(GameStage.BBTAN_BLOCK_COUNT_Y - 1) * GameStage.BBTAN_BLOCK_HEIGHT + 50, 1080, 20, true).AddComponent<WallHidden>();
 
         game.m_blockList = Add<BlockList>("BlockList", map);
         game.m_blockList.m_parentBlock = Node("Blocks", game.m_blockList.gameObject);

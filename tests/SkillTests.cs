@@ -110,4 +110,22 @@ public class SkillTests
         Assert.Equal(1, GameStage.Inst.gameTurn);
         Assert.Equal(firstTurn, Board());
     }
+
+    [Fact]
+    public void GuardRowLetsTheBallsUpToTheBoxAbove()
+    {
+        StartLobby(10, 0);
+        Equip(Const.SkillType.GuardBlock);
+        PlayStage(10);
+        Host.Run("call SkillButton[0].OnClicked");
+        Host.Wait(2);
+        Assert.True(Board()[8, 3] > 0);
+        Assert.InRange(Board()[0, 4], 1, GameStage.Inst.GetInitBallCount() - 1);
+
+        Vector3 box = BlockList.GetBlockPos(4, 0);
+        Host.Run($"touch down {box.x} {1720 + box.y}");
+        Host.Run($"touch up {box.x} {1720 + box.y}");
+        for (int i = 0; i < 200 && (GameStage.Inst.status != GameStage.Status.WaitInput || GameStage.Inst.gameTurn < 2); i++) Host.Wait(0.1f);
+        Assert.Equal(0, Board()[1, 4]);
+    }
 }
