@@ -34,5 +34,6 @@ public static class Program
             Console.Write(Host.Run(line));
             if (UnityEngine.Application.quit) break;
         }
+        UnityEngine.Engine.Quit();
     }
 }

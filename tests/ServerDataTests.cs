@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Facebook.Unity;
 using Xunit;
 
@@ -60,5 +61,35 @@ public class ServerDataTests
 
         TestGame.Start(folder);
         Assert.Equal(450, UserData.Inst.coin);
+    }
+
+    // Another device's request, sent through the game's own Post.
+    static string OtherDevice(string php, string fields)
+    {
+        var post = new Post(php + ".php");
+        foreach (string field in fields.Split('&')) post.AddField(field.Split('=')[0], field.Split('=')[1]);
+        post.PackingField(true, false);
+        return post.Send(NetworkManager.Inst.ServerURL, false).text;
+    }
+
+    [Fact]
+    public void SaveRefusedForAnotherDevicesNewerDataRestartsWithIt()
+    {
+        FB.account = new FacebookAccount { id = "4004", name = "Dan" };
+        TestGame.Start();
+        Host.Run("call LoginStage.OnClickedFacebook");
+        Host.Wait(3);
+        string ts = "&ts=" + UserData.Inst.timestamp;
+        string login = OtherDevice("login", "versionNum=1&androidId=device-b&facebookId=4004" + ts);
+        OtherDevice("save_userdata_all", "challenge=1&c_record=9&c_charId=1&userkey=" + Regex.Match(login, "<userkey>(.*)</userkey>").Groups[1].Value + ts);
+
+        UserData.Inst.ResetCoin(100, Const.LogCoin.GetTestCode);
+        UserData.Inst.SaveToServer(true);
+        Host.Wait(1);
+        Assert.Contains("Your game data differs from the server's. The game starts again.", Host.Show());
+        Host.Run("call Notice.OnClickedOk");
+        Host.Wait(3);
+        Assert.Contains("Your game data has been restored from the server.", Host.Show());
+        Assert.Equal(9, UserData.Inst.challenge.record);
     }
 }

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Security.Cryptography;
@@ -137,7 +138,13 @@ namespace GameServerStandIn
             Console.CancelKeyPress += (sender, e) => { e.Cancel = true; done.Set(); };
             var stdin = new Thread(() =>
             {
-                try { while (Console.In.ReadLine() != null) { } } catch (Exception) { }
+                try
+                {
+                    string line;
+                    while ((line = Console.In.ReadLine()) != null)
+                        if (line.Trim() != "") Console.WriteLine(Command(server, line));
+                }
+                catch (Exception) { }
                 done.Set();
             });
             stdin.IsBackground = true;
@@ -145,6 +152,18 @@ namespace GameServerStandIn
 
             done.Wait();
             server.Stop();
+        }
+
+        // A person's command: `reward <memberNo> <category> <id> <count>` fills that member's reward inbox.
+        static string Command(GameServer server, string line)
+        {
+            string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            int[] n = new int[4];
+            if (words.Length != 5 || words[0] != "reward" || !Enumerable.Range(0, 4).All(i => int.TryParse(words[i + 1], out n[i])))
+                return "usage: reward <memberNo> <category> <id> <count>";
+            try { server.GiveReward(n[0], n[1], n[2], n[3]); }
+            catch (ArgumentException e) { return e.Message; }
+            return "member " + n[0] + " gets it at its next login";
         }
     }
 }

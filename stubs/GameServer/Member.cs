@@ -8,7 +8,7 @@ public partial class GameServer
         public int MemberNo;
         public string AndroidId = "";
         public string FacebookId = "";
-        public string Userkey = "";
+        public List<string> Userkeys = new List<string>(); // each login's; an earlier device's stays valid
         public int Ts; // 0: nothing saved yet; +1 at each save_userdata_all and save_userstage
 
         // dynamic

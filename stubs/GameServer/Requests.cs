@@ -58,7 +58,7 @@ public partial class GameServer
         Func<Member, Fields, string> handler;
         if (!handlers.TryGetValue(name, out handler)) return Reply(-9999);
         string key = f.S("userkey");
-        Member member = key == "" ? null : members.Find(m => m.Userkey == key);
+        Member member = key == "" ? null : members.Find(m => m.Userkeys.Contains(key));
         if (member == null) return Reply(-1);
         return handler(member, f);
     }
@@ -109,8 +109,9 @@ public partial class GameServer
         {
             code = member.Ts > 0 && member.Ts > f.I("ts") ? -6 : 0;
         }
-        member.Userkey = Convert.ToHexString(RandomNumberGenerator.GetBytes(16)).ToLowerInvariant();
-        return Reply(code, "<userkey>" + member.Userkey + "</userkey><memberno>" + member.MemberNo + "</memberno>");
+        string userkey = Convert.ToHexString(RandomNumberGenerator.GetBytes(16)).ToLowerInvariant();
+        member.Userkeys.Add(userkey);
+        return Reply(code, "<userkey>" + userkey + "</userkey><memberno>" + member.MemberNo + "</memberno>");
     }
 
     string GetUserDataAll(Member m, Fields f)

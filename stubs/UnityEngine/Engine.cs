@@ -1,6 +1,7 @@
 // Stand-in for Unity's player loop and scene loading: the host builds a scene, then steps frames with Engine.Step.
 // Awake/OnEnable on activation, Start before the first Update, FixedUpdate with 2D physics at fixed steps,
-// Update, coroutines, LateUpdate, then the frame's Destroy calls, as Unity orders them.
+// Update, coroutines, LateUpdate, then the frame's Destroy calls, as Unity orders them. OnApplicationFocus(true) once the
+// app has started, OnApplicationFocus(false) and PlayerPrefs written when it quits.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -21,7 +22,7 @@ namespace UnityEngine
         static List<Component> pending;
         static int cloning, fillDepth;
         static float fixedAccumulator;
-        static bool reloadScene;
+        static bool reloadScene, focused;
 
         /// <summary>Called when the game asks for scene 0 again (SceneManager.LoadScene): the host rebuilds it.</summary>
         public static Action onLoadScene;
@@ -61,6 +62,20 @@ namespace UnityEngine
             foreach (var list in phases.Values) list.Clear();
             Resources.prefabs.Clear();
             Input.keysDown.Clear();
+            focused = false;
+        }
+
+        /// <summary>The app quits (the host's end, or Application.Quit): the behaviours lose the focus, PlayerPrefs are written.</summary>
+        public static void Quit()
+        {
+            SendToAll("OnApplicationFocus", false);
+            PlayerPrefs.Save();
+        }
+
+        static void SendToAll(string message, object arg)
+        {
+            foreach (MonoBehaviour mb in behaviours.ToArray())
+                if (mb.started && !mb.m_destroyed && mb.isActiveAndEnabled) Call(mb, message, arg);
         }
 
         /// <summary>One frame of <paramref name="dt"/> real seconds.</summary>
@@ -75,6 +90,7 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in behaviours.ToArray())
                 if (mb.awoken && !mb.started && mb.isActiveAndEnabled) { mb.started = true; Call(mb, "Start"); }
             behaviours.RemoveAll(b => b.m_destroyed);
+            if (!focused) { focused = true; SendToAll("OnApplicationFocus", true); }
 
             fixedAccumulator += Time.deltaTime;
             while (fixedAccumulator >= Time.fixedDeltaTime)
@@ -94,6 +110,7 @@ namespace UnityEngine
             {
                 reloadScene = false;
                 Clear();
+                focused = true; // a scene loaded again keeps the app's focus
                 onLoadScene?.Invoke();
             }
         }
