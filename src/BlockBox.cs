@@ -5,14 +5,12 @@ public class BlockBox : Block
 {
 	public UILabel m_goHp;
 	public GameObject m_goCollider;		// 태그 BlockBox, BlockBoxCollider
-	public UISprite m_goSprite;
 
 	protected int m_hp;
 	protected int m_hpMax;
 	protected Const.ChallengeColor m_color = Const.ChallengeColor.None;
 
 	public int hp { get { return m_hp; } }
-	public int hpMax { get { return m_hpMax; } }
 	public Const.ChallengeColor color { get { return m_color; } }
 
 	protected override void Awake()

@@ -14,8 +14,6 @@ public class CharAni : MonoBehaviour
 	public Animator m_animator;
 	private AnimationState m_state = AnimationState.Default;
 
-	public AnimationState state { get { return m_state; } }
-
 	public void SetAnimation(AnimationState state, bool restart = false)
 	{
 		if (m_state == state && restart == false)

@@ -12,11 +12,9 @@ public class Popup : MonoBehaviour
 
 	protected PopupParam m_param;
 	protected int m_ret = ReturnCancel;
-	private int m_panelDepth;
 
 	public PopupParam param { get { return m_param; } }
 	public PopupManager.PopupType popupType { get { return m_param.popupType; } }
-	public int panelDepth { get { return m_panelDepth; } }
 
 	public virtual void Awake()
 	{
@@ -24,7 +22,6 @@ public class Popup : MonoBehaviour
 
 	public virtual void Init(int panelDepth, PopupParam param)
 	{
-		m_panelDepth = panelDepth;
 		m_param = param;
 		m_ret = ReturnCancel;
 	}

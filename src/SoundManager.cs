@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// 사운드 : 재생할 소리의 이름만 남긴다
+// 사운드 : 소리는 내지 않고 효과음 번호만 센다
 public class SoundManager : MonoBehaviour
 {
 	public enum SoundHitType
@@ -35,11 +35,7 @@ public class SoundManager : MonoBehaviour
 	public HitOption hitOption = new HitOption();
 
 	private int m_sfxId;
-	private bool m_pause;
 	private bool m_showLog;
-	private Const.SoundType m_bgm = Const.SoundType.None;
-
-	public Const.SoundType bgm { get { return m_bgm; } }
 
 	void Awake()
 	{
@@ -62,7 +58,6 @@ public class SoundManager : MonoBehaviour
 
 	public void PlayBgm(Const.SoundType type)
 	{
-		m_bgm = type;
 	}
 
 	public void PlaySfxLogo()
@@ -72,7 +67,6 @@ public class SoundManager : MonoBehaviour
 
 	public void SetPause(bool pause)
 	{
-		m_pause = pause;
 	}
 
 	public void ShowLog()

@@ -16,11 +16,6 @@ public class TweenController : MonoBehaviour
 		Play(m_tweenClose);
 	}
 
-	public void Play()
-	{
-		PlayTweenOpenAnim();
-	}
-
 	private void Play(UITweener[] tweens)
 	{
 		for (int i = 0; i < tweens.Length; i++)

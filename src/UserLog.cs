@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Xml;
 
-// 행동 로그와 게임 로그 : 서버에 보내면 지운다
+// 행동 로그와 게임 로그 : 서버가 받으면(code 0) 지운다
 public class UserLog
 {
 	private List<int[]> m_actionLog = new List<int[]>();
@@ -48,7 +48,7 @@ public class UserLog
 		LogSave.AddFields(message, "game", "g_log", m_gameLog);
 	}
 
-	// 보낸 로그는 성공 여부와 관계 없이 지운다
+	// 서버가 받은(code 0) 로그를 지운다
 	public bool SaveResultFromServer(XmlNode node)
 	{
 		m_actionLog.RemoveRange(0, m_sendActionCount);

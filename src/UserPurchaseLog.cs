@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Xml;
 
-// 결제 로그 : 서버에 보내면 지운다
+// 결제 로그 : 서버가 받으면(code 0) 지운다
 public class UserPurchaseLog
 {
 	private List<int[]> m_purchaseLog = new List<int[]>();

@@ -36,9 +36,6 @@ public partial class GameServer
 
     readonly List<Member> members = new List<Member>();
 
-    /// <summary>A snapshot of the members, in join order (the members themselves are live).</summary>
-    public IReadOnlyList<Member> Members { get { lock (members) return members.ToArray(); } }
-
     /// <summary>The member joined by that androidId, or null.</summary>
     public Member FindMember(string androidId)
     {

@@ -38,7 +38,6 @@ public partial class GameServer
             ["save_purchaselog"] = SavePurchaseLog,
             // A purchase check stays in force: every receipt is refused (ret 1; 0 would be valid).
             ["verify_receipt_google"] = (m, f) => Reply(0, "<ret>1</ret>"),
-            ["verify_receipt_apple"] = (m, f) => Reply(0, "<ret>1</ret>"),
         };
     }
 

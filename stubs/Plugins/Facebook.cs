@@ -41,15 +41,10 @@ namespace Facebook.Unity
     {
         /// <summary>The account this device logs in with; null: every login is cancelled.</summary>
         public static FacebookAccount account;
-        /// <summary>The app events and invitations sent, in order.</summary>
-        public static readonly List<string> sent = new List<string>();
-
-        public static bool IsInitialized { get; private set; }
         public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
 
         public static void Init(Action onInitComplete)
         {
-            IsInitialized = true;
             // A device that logged in before keeps its token.
             AccessToken.CurrentAccessToken = account == null ? null : new AccessToken(account.id);
             onInitComplete?.Invoke();
@@ -73,14 +68,10 @@ namespace Facebook.Unity
 
         public static void AppRequest(string message, string title, FacebookDelegate<IAppRequestResult> callback)
         {
-            sent.Add("AppRequest " + message);
             callback?.Invoke(new Result { Cancelled = !IsLoggedIn, RawResult = "{}" });
         }
 
-        public static void LogAppEvent(string logEvent, float? valueToSum, Dictionary<string, object> parameters)
-        {
-            sent.Add("LogAppEvent " + logEvent);
-        }
+        public static void LogAppEvent(string logEvent, float? valueToSum, Dictionary<string, object> parameters) { }
     }
 }
 

@@ -6,9 +6,7 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        /// <summary>The last state played.</summary>
-        public string state;
-        public void Play(string stateName) { state = stateName; }
+        public void Play(string stateName) { }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return new AnimatorStateInfo(); }
     }
 

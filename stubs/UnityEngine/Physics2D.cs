@@ -19,7 +19,6 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Vector2 offset;
     }
     public class BoxCollider2D : Collider2D { public Vector2 size = new Vector2(1, 1); }
     public class CircleCollider2D : Collider2D { public float radius = 0.5f; }
@@ -71,7 +70,7 @@ namespace UnityEngine
                         if (!box.gameObject.activeInHierarchy || !circle.gameObject.activeInHierarchy || !circle.enabled) continue;
                         if (ignored.Contains((circle.gameObject.layer, box.gameObject.layer))) continue;
                         float radius = circle.radius * Mathf.Abs(circle.transform.lossyScale.x);
-                        Vector2 center = (Vector2)circle.transform.position + circle.offset;
+                        Vector2 center = (Vector2)circle.transform.position;
                         if (!Overlap(box, center, radius, out Vector2 normal, out float depth)) continue;
                         var pair = (circle as Collider2D, box as Collider2D);
                         stillTouching.Add(pair);
@@ -106,7 +105,7 @@ namespace UnityEngine
         {
             Transform bt = box.transform;
             Vector3 scale = bt.lossyScale;
-            Vector2 c = bt.TransformPoint(box.offset);
+            Vector2 c = bt.position;
             float hx = Mathf.Abs(box.size.x * scale.x) / 2, hy = Mathf.Abs(box.size.y * scale.y) / 2;
             Vector2 d = center - c;
             Vector2 closest = new Vector2(Mathf.Clamp(d.x, -hx, hx), Mathf.Clamp(d.y, -hy, hy));

@@ -100,8 +100,6 @@ namespace UnityEngine
             File.WriteAllLines(File_, values.Select(p => Uri.EscapeDataString(p.Key) + "=" + Uri.EscapeDataString(p.Value)));
         }
         public static bool HasKey(string key) { return values.ContainsKey(key); }
-        public static int GetInt(string key, int defaultValue = 0) { return values.TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : defaultValue; }
-        public static void SetInt(string key, int value) { values[key] = value.ToString(); }
         public static string GetString(string key, string defaultValue = "") { return values.TryGetValue(key, out string v) ? v : defaultValue; }
         public static void SetString(string key, string value) { values[key] = value ?? ""; }
     }
