@@ -3,8 +3,10 @@
 // so two data folders are two devices. Text assets are read from the game's Resources folder beside the program.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 
 namespace UnityEngine
 {
@@ -27,14 +29,31 @@ namespace UnityEngine
     }
 
     public enum RuntimePlatform { Android = 11, IPhonePlayer = 8 }
-    public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Indonesian = 20, Italian = 21, Japanese = 22, Korean = 23, Portuguese = 28, Russian = 30, Spanish = 34, Thai = 36, Vietnamese = 39, ChineseSimplified = 40, ChineseTraditional = 41 }
+    public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Indonesian = 20, Italian = 21, Japanese = 22, Korean = 23, Portuguese = 28, Russian = 30, Spanish = 34, Thai = 36, Vietnamese = 39, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
 
     public static class Application
     {
         static string m_persistentDataPath;
         public static int targetFrameRate;
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-        public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
+        static readonly Dictionary<string, SystemLanguage> m_languages = new Dictionary<string, SystemLanguage>
+        {
+            { "ja", SystemLanguage.Japanese }, { "ko", SystemLanguage.Korean }, { "fr", SystemLanguage.French },
+            { "de", SystemLanguage.German }, { "it", SystemLanguage.Italian }, { "es", SystemLanguage.Spanish },
+            { "pt", SystemLanguage.Portuguese }, { "ru", SystemLanguage.Russian }, { "id", SystemLanguage.Indonesian },
+            { "th", SystemLanguage.Thai }, { "vi", SystemLanguage.Vietnamese }, { "en", SystemLanguage.English },
+        };
+        /// <summary>The machine's language, read from the current UI culture (LANG); Chinese by its script or region.</summary>
+        public static SystemLanguage systemLanguage
+        {
+            get
+            {
+                CultureInfo culture = CultureInfo.CurrentUICulture;
+                if (culture.TwoLetterISOLanguageName == "zh")
+                    return Regex.IsMatch(culture.Name, "Hant|TW|HK|MO") ? SystemLanguage.ChineseTraditional : SystemLanguage.ChineseSimplified;
+                return m_languages.TryGetValue(culture.TwoLetterISOLanguageName, out SystemLanguage language) ? language : SystemLanguage.Unknown;
+            }
+        }
         /// <summary>The device's data folder; the host sets it before the scene is built.</summary>
         public static string persistentDataPath
         {
