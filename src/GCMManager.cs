@@ -23,7 +23,7 @@ public class GCMManager : MonoBehaviour
 		m_curActivity = player.GetStatic<AndroidJavaObject>("currentActivity");
 	}
 
-	void OnDestory () {
+	void OnDestroy () {
 		if (Instance == this) {
 			Instance = null;
 		}

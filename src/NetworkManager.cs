@@ -7,17 +7,17 @@ public class NetworkManager : NetworkManagerBase
 	public enum GameServerType { None = -1, LocalTestServer = 0, TServer, QAServer, Review, Release, Max };
 
 	private string[] m_serverURL = new string[] { "http://localhost/htdocs/game/", 
-		"http://test.ralronex.example/game/",
-		"http://qa.ralronex.example/game/",
-		"http://review.ralronex.example/game/",
-		"http://live.ralronex.example/game/"
+		"https://test.ralronex.example/game/",
+		"https://qa.ralronex.example/game/",
+		"https://review.ralronex.example/game/",
+		"https://live.ralronex.example/game/"
 	};
 
 	private string[] m_serverURLGetVersion = new string[] { "http://localhost/htdocs/game/", 
-		"http://test.ralronex.example/game/",
-		"http://qa.ralronex.example/game/",
-		"http://live.ralronex.example/game/",
-		"http://live.ralronex.example/game/"
+		"https://test.ralronex.example/game/",
+		"https://qa.ralronex.example/game/",
+		"https://live.ralronex.example/game/",
+		"https://live.ralronex.example/game/"
 	};
 
 	private string[] m_serverType = new string[] { "LocalHost", 

@@ -168,11 +168,11 @@ public class NetworkManagerBase : MonoBehaviour
 						case -1:
 						case -9999:
 							ResponseFail(resultCode);
-							m_success = true;
+							m_success = false;
 							break;
 						//	Good
 						default:
-							m_success = false;
+							m_success = true;
 							m_waitingServerResponse = true;
 							break;
 					}

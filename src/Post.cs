@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Text;
+using System.Globalization;
 
 public class Post
 {
@@ -39,15 +40,15 @@ public class Post
     }
     public void AddField(string fieldName, int value)
     {
-        m_param.Add(new Param(fieldName, value.ToString()));
+        m_param.Add(new Param(fieldName, value.ToString(CultureInfo.InvariantCulture)));
     }
     public void AddField(string fieldName, long value)
     {
-        m_param.Add(new Param(fieldName, value.ToString()));
+        m_param.Add(new Param(fieldName, value.ToString(CultureInfo.InvariantCulture)));
     }
     public void AddField(string fieldName, float value)
     {
-        m_param.Add(new Param(fieldName, value.ToString()));
+        m_param.Add(new Param(fieldName, value.ToString(CultureInfo.InvariantCulture)));
     }
     public void AddField(string fieldName, string value)
     {
@@ -70,7 +71,7 @@ public class Post
                 text += "&";
             }
 
-            text += param.Key + "=" + param.Value;
+            text += param.Key + "=" + System.Uri.EscapeDataString(param.Value);
         }
 
         return text;

@@ -323,6 +323,7 @@ public class ProtocolManager : MonoBehaviour
 
 			if( m_state[(int)protocol] == ProtocolState.Error ) {
 				yield return new WaitForSeconds( 1f );
+				continue;
 			}
 			break;
 		}
@@ -423,6 +424,7 @@ public class ProtocolManager : MonoBehaviour
 
 			if( m_state[(int)protocol] == ProtocolState.Error ) {
 				yield return new WaitForSeconds( 1f );
+				continue;
 			}
 			break;
 		}

@@ -56,6 +56,10 @@ public class UserAccount
         }
         set
         {
+            if ( m_profile != null && m_profile != value )
+            {
+                Object.Destroy( m_profile );
+            }
             m_profile = value;
         }
     }
@@ -243,7 +247,7 @@ public class UserAccount
 
         // 変更してしまったらクリア
         m_facebookName = string.Empty;
-        m_profile = null;
+        profile = null;
 
         LoadFacebookProfile();
     }

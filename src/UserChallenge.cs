@@ -74,7 +74,7 @@ public class UserChallenge
     public void Reset()
     {
         m_record.Data = 0;
-        m_charId.Data = 0;
+        m_charId.Data = 1;
         for ( int i = 0; i < 3; ++i )
         {
             m_skillId[i] = 0;

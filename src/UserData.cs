@@ -414,11 +414,13 @@ public class UserData : MonoBehaviour
 		m_account.Reset();
 		m_dynamic.Reset();
 		m_challenge.Reset();
+		m_bonusStage.Reset();
 		m_stage.Reset();
 		m_inven.Reset();
 		m_friend.Reset();
 		m_log.Reset();
 		m_purchaseLog.Reset();
+		m_achievement.Reset();
 
 		m_userStuff.Reset();
 

@@ -500,21 +500,24 @@ public class UserFriend
 		if (!UserData.Inst.friend.friendList.TryGetValue(facebookId, out friend))
 			return;
 		if (friend.nid.Data == 0)
+		{
+			friend.isRequestProfile = false;
 			return;
+		}
 
 		if (www.error == null)
 		{
-			Texture2D tex = new Texture2D(2, 2, TextureFormat.RGBA32, false);
-			if (www.texture != null)
+			Texture2D tex = www.texture;
+			if (tex != null)
 			{
-				if (www.texture.width == 130 && www.texture.height == 130) // null 체크를 안하면 멈춘다.
+				if (tex.width == 130 && tex.height == 130) // null 체크를 안하면 멈춘다.
 				{
 					NGUITools.Save(friend.profilePath, www.bytes);
 					friend.profileSaveTime = Help.GetUnixTimeNow();
 					UserData.Inst.friend.Save();
 				}
 			}
-			friend.profileTexture = www.texture;
+			friend.profileTexture = tex;
 		}
 		friend.isRequestProfile = false;
 	}

@@ -83,7 +83,7 @@ public partial class GameServer
         catch (Exception) { try { context.Response.Abort(); } catch (Exception) { } }
     }
 
-    // The form fields; the encrypted `a` field, when there, holds the real ones as k=v&k=v (values not escaped).
+    // The form fields; the encrypted `a` field, when there, holds the real ones as k=v&k=v (values escaped).
     static Dictionary<string, string> ReadFields(HttpListenerRequest request)
     {
         var form = new Dictionary<string, string>();
@@ -103,7 +103,7 @@ public partial class GameServer
         foreach (string pair in Decrypt(a).Split('&', StringSplitOptions.RemoveEmptyEntries))
         {
             int eq = pair.IndexOf('=');
-            fields[eq < 0 ? pair : pair.Substring(0, eq)] = eq < 0 ? "" : pair.Substring(eq + 1);
+            fields[eq < 0 ? pair : pair.Substring(0, eq)] = eq < 0 ? "" : WebUtility.UrlDecode(pair.Substring(eq + 1));
         }
         return fields;
     }
