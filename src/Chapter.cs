@@ -166,6 +166,7 @@ public class Chapter : MonoBehaviour
                 {
                     m_stageList[i].gameObject.SetActive(false);
                 }
+                return;
             }
 
             for (int i = 0; i < m_stageList.Length; i++)

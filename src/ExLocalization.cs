@@ -236,6 +236,9 @@ public class ExLocalization : MonoBehaviour
 			case SystemLanguage.Vietnamese:
 				SetLanguage(Language.Vietnamese);
 				break;
+			case SystemLanguage.Turkish:
+				SetLanguage(Language.Turkishm);
+				break;
 			default:
 				SetLanguage(Language.English);
 				break;

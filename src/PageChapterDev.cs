@@ -32,6 +32,10 @@ public class PageChapterDev : PageListPage
     void InitStageButtonList()
     {
         int cnt = (int)Const.Inst.GetSystemValue(CSVSystemValue.Key.LobbyStageButtonCnt);
+        if (cnt <= 0)
+        {
+            cnt = CSVManager.Inst.stageTable.Count;
+        }
         for (int i = 0; i < cnt; i++)
         {
             GameObject obj = NGUITools.AddChild(m_parentStageButton, m_prefabStageButton);
@@ -106,6 +110,7 @@ public class PageChapterDev : PageListPage
 
             if (csv.type == (int)Const.StageType.Challenge)
             {
+                findCnt++;
                 continue;
             }
 

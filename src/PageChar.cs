@@ -109,8 +109,10 @@ public class PageChar : PageListPage {
 
         CSVCharInfo cCharInfo;
         if (CSVManager.Inst.charInfo.TryGetValue(charId, out cCharInfo) == false) {
-            Debug.LogError("[PageChar] Invalid UserData.Inst.charId : " + UserData.Inst.charId);
-            UserData.Inst.charId = Const.BasicCharacterKey;
+            Debug.LogError("[PageChar] Invalid charId : " + charId);
+            if (charId == UserData.Inst.charId) {
+                UserData.Inst.charId = Const.BasicCharacterKey;
+            }
             if (CSVManager.Inst.charInfo.TryGetValue(Const.BasicCharacterKey, out cCharInfo) == false) {
                 Debug.LogError("[PageChar] Invalid CharInfo, Const.BasicCharacterKey : " + Const.BasicCharacterKey);
                 return;

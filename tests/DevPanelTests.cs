@@ -47,6 +47,11 @@ public class DevPanelTests
         {
             Host.Wait(1);
             Assert.Contains("StageButton: 1 [m_goSelected]", Host.Show());
+            CSVManager.Inst.stageTable[5].type = (int)Const.StageType.Challenge;
+            Host.Run("call PageChapterDev.DoNextPage");
+            Host.Run("call PageChapterDev.DoPrePage");
+            Assert.DoesNotContain("StageButton: 11", Host.Show());
+            CSVManager.Inst.stageTable[5].type = (int)Const.StageType.Normal;
             Host.Run("call PageChapterDev.DoNextPage");
             Assert.Contains("StageButton: 11", Host.Show());
             Host.Run("call StageButton[2].OnClicked");

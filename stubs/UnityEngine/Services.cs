@@ -29,7 +29,7 @@ namespace UnityEngine
     }
 
     public enum RuntimePlatform { Android = 11, IPhonePlayer = 8 }
-    public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Indonesian = 20, Italian = 21, Japanese = 22, Korean = 23, Portuguese = 28, Russian = 30, Spanish = 34, Thai = 36, Vietnamese = 39, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
+    public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Indonesian = 20, Italian = 21, Japanese = 22, Korean = 23, Portuguese = 28, Russian = 30, Spanish = 34, Thai = 36, Turkish = 37, Vietnamese = 39, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
 
     public static class Application
     {
@@ -41,7 +41,8 @@ namespace UnityEngine
             { "ja", SystemLanguage.Japanese }, { "ko", SystemLanguage.Korean }, { "fr", SystemLanguage.French },
             { "de", SystemLanguage.German }, { "it", SystemLanguage.Italian }, { "es", SystemLanguage.Spanish },
             { "pt", SystemLanguage.Portuguese }, { "ru", SystemLanguage.Russian }, { "id", SystemLanguage.Indonesian },
-            { "th", SystemLanguage.Thai }, { "vi", SystemLanguage.Vietnamese }, { "en", SystemLanguage.English },
+            { "th", SystemLanguage.Thai }, { "vi", SystemLanguage.Vietnamese }, { "tr", SystemLanguage.Turkish },
+            { "en", SystemLanguage.English },
         };
         /// <summary>The machine's language, read from the current UI culture (LANG); Chinese by its script or region.</summary>
         public static SystemLanguage systemLanguage
