@@ -331,6 +331,8 @@ public static class Scene
     {
         Physics2D.IgnoreLayerCollision(LayerBall, LayerBlockGuard);
         Physics2D.IgnoreLayerCollision(LayerBallGuard, 0);
+        Physics2D.IgnoreLayerCollision(LayerBallGuard, LayerBall);
+        Physics2D.IgnoreLayerCollision(LayerBallGuard, LayerBallGuard);
         GameObject prefab = Prefab(name);
         prefab.tag = "Ball";
         prefab.layer = LayerBall;

@@ -91,7 +91,7 @@ public class Ball : MonoBehaviour
 		m_goBallSprite.transform.localRotation = Quaternion.identity;
 
 		for( int i = 0 ; i < m_colliderList.Length ; ++i ){
-			m_colliderList [i].radius = (float)(csv.size / 2);
+			m_colliderList [i].radius = csv.size / 2.0f;
 		}
 
 

@@ -167,7 +167,7 @@ public class Block : MonoBehaviour
 	
 	public bool IsPlayingCreateTween()
 	{
-		if (m_createTweenPosition.enabled == true || m_createTweenPosition.enabled == true) {
+		if (m_createTweenScale.enabled == true || m_createTweenPosition.enabled == true) {
 			return true;
 		}
 		return false;

@@ -21,6 +21,6 @@ public class CharAni : MonoBehaviour
 			return;
 		}
 		m_state = state;
-		m_animator.Play(state.ToString());
+		m_animator.Play(state.ToString(), -1, 0f);
 	}
 }

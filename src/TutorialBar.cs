@@ -23,9 +23,9 @@ public class TutorialBar : MonoBehaviour
 		m_goBarDisable.height = (int)length;
 		m_goBarEnable.height = (int)length;
 
-		UpdateEnable();
-
 		m_isEnable = false;
+
+		UpdateEnable();
 
 		// 업데이트를 하지 않는 상태일 경우에만 기존 값을 저장
 		if(!Const.Inst.tutorialBarUpdate)

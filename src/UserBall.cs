@@ -381,6 +381,9 @@ public class UserBall : MonoBehaviour {
     m_shotBallIdx = 0;
 
     if (showInc && m_ballCount < count) {
+      if (m_ballCountIncCoroutine != null) {
+        StopCoroutine(m_ballCountIncCoroutine);
+      }
       m_ballCountIncCoroutine = StartCoroutine(ShowBallCountInc(m_ballCount, count));
     } else {
       if (m_ballCountIncCoroutine != null) {
@@ -438,7 +441,7 @@ public class UserBall : MonoBehaviour {
   {
     m_waitTick = (int)Const.Inst.GetSystemValue(CSVSystemValue.Key.BallWaitTick);
     if (Const.Inst.GetSystemValue(CSVSystemValue.Key.BallTimeScale) > 0.0f) {
-      m_waitTick /= (int)Const.Inst.GetSystemValue(CSVSystemValue.Key.BallTimeScale);
+      m_waitTick = (int)(m_waitTick / Const.Inst.GetSystemValue(CSVSystemValue.Key.BallTimeScale));
     }
 
     // 볼이 시간 보정으로 인해 0틱에 걸릴 경우, 볼 발사시 한꺼번에 날아가는 문제 발생

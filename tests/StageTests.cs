@@ -109,6 +109,11 @@ public class StageTests
         Assert.Equal(0, GameStage.Inst.userBall.GetEnableBallCount());
         Assert.Equal(turn + 1, GameStage.Inst.gameTurn);
         Assert.Equal(line + 1, GameStage.Inst.gameStrategy.blockMapLineIdx);
+
+        CSVManager.Inst.systemValue[(int)CSVSystemValue.Key.BallTimeScale] = 0.5f;
+        Shoot(300, 1600);
+        for (int i = 0; i < 400 && GameStage.Inst.status != GameStage.Status.WaitInput; i++) Host.Wait(0.1f);
+        Assert.Equal(turn + 2, GameStage.Inst.gameTurn);
     }
 
     [Fact]

@@ -6,7 +6,7 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        public void Play(string stateName) { }
+        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return new AnimatorStateInfo(); }
     }
 
