@@ -62,12 +62,12 @@ public class GameStrategy
 			{
 				int duration = blockInfoList[j].initDuration;
 				List<int> listKeyBlockInfo = new List<int>();
-				CSVBlockInfo cSV = blockInfoList[j].csvBlockInfo;
-				for(int k = 0; k < cSV.param.Length; k++)
+				CSVBlockInfo csvBlockInfo = blockInfoList[j].csvBlockInfo;
+				for(int k = 0; k < csvBlockInfo.param.Length; k++)
 				{
-					if(cSV.param[k].Data > 0)
+					if(csvBlockInfo.param[k].Data > 0)
 					{
-						listKeyBlockInfo.Add(cSV.param[k].Data);
+						listKeyBlockInfo.Add(csvBlockInfo.param[k].Data);
 					}
 				}
 				if(listKeyBlockInfo.Count == 0)
@@ -77,9 +77,9 @@ public class GameStrategy
 				else
 				{
 					int index = UnityEngine.Random.Range(0, listKeyBlockInfo.Count);
-					int num2 = listKeyBlockInfo[index];
+					int blockKey = listKeyBlockInfo[index];
 					CSVBlockInfo csvNew = null;
-					if( CSVManager.Inst.blockInfo.TryGetValue(num2, out csvNew) )
+					if( CSVManager.Inst.blockInfo.TryGetValue(blockKey, out csvNew) )
 					{
 						blockInfoList[j].Init(csvNew, duration);
 					}
@@ -91,13 +91,13 @@ public class GameStrategy
 	virtual public int GetBlockNextTurn(out List<BlockInfo[]> list)
 	{
 		list = new List<BlockInfo[]>();
-		int num = 1;
+		int lineCount = 1;
 		if(m_blockMapLineIdx == 0)
-			num = m_csvStageTable.firstRowCnt;
+			lineCount = m_csvStageTable.firstRowCnt;
 		else
-			num = m_csvStageTable.turnRowCnt;
+			lineCount = m_csvStageTable.turnRowCnt;
 		
-		for(int i = 0; i < num; i++)
+		for(int i = 0; i < lineCount; i++)
 		{
 			if(m_blockMapLineIdx < m_blockMap.Count)
 			{
@@ -109,7 +109,7 @@ public class GameStrategy
 				break;
 			}
 		}
-		return num;
+		return lineCount;
 	}
 	virtual public int GetInitBallCount()
 	{

@@ -85,15 +85,15 @@ public class GameStrategyChallenge : GameStrategy
 			if(info.blockKey <= 0)
 				continue;
 
-			CSVBlockInfo cSVBlockInfo;
-			if(!CSVManager.Inst.blockInfo.TryGetValue(info.blockKey, out cSVBlockInfo))
+			CSVBlockInfo csvBlockInfo;
+			if(!CSVManager.Inst.blockInfo.TryGetValue(info.blockKey, out csvBlockInfo))
 			{
 				Debug.LogError("[GameStage] InitBlockMap, Invalid CSVBlockInfo : " + info.blockKey );
 				continue;
 			}
 			for(int j = 0; j < info.blockCount; j++)
 			{
-				blockInfoList[blockInfoListIdx].Init(cSVBlockInfo, duration);
+				blockInfoList[blockInfoListIdx].Init(csvBlockInfo, duration);
 				blockInfoListIdx++;
 			}
 		}
@@ -116,7 +116,7 @@ public class GameStrategyChallenge : GameStrategy
 			BlockInfo[] inf = new BlockInfo[Const.BlockCountInLine];
 			for(int j = 0; j < Const.BlockCountInLine ; j++)
 			{
-				int d = m_duration;
+				int rowDuration = m_duration;
 
 				inf[j].Reset();
 				// first Block is Empty
@@ -126,7 +126,7 @@ public class GameStrategyChallenge : GameStrategy
 				}
 				else
 				{
-					inf[j].Init(blockInfoList[setIdx].csvBlockInfo, d);
+					inf[j].Init(blockInfoList[setIdx].csvBlockInfo, rowDuration);
 					setIdx++;
 				}
 				
@@ -140,13 +140,13 @@ public class GameStrategyChallenge : GameStrategy
 					break;
 				case Const.BlockType.Box:
 				case Const.BlockType.BoxTriangle:
-					inf[j].initDuration = d;
+					inf[j].initDuration = rowDuration;
 					break;
 				case Const.BlockType.BoxDouble:
-					inf[j].initDuration = d*2;
+					inf[j].initDuration = rowDuration*2;
 					break;
 				case Const.BlockType.BoxDoublePointFive:
-					inf[j].initDuration = (int)(d*2.5f);
+					inf[j].initDuration = (int)(rowDuration*2.5f);
 					break;
 				default:
 					Debug.LogError("[GameStage] Invalid BlockType : " + inf[j].blockType);

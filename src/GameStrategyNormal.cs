@@ -59,15 +59,15 @@ public class GameStrategyNormal : GameStrategy
 				if(info.blockKey <= 0)
 					continue;
 				
-				CSVBlockInfo cSVBlockInfo;
-				if(!CSVManager.Inst.blockInfo.TryGetValue(info.blockKey, out cSVBlockInfo))
+				CSVBlockInfo csvBlockInfo;
+				if(!CSVManager.Inst.blockInfo.TryGetValue(info.blockKey, out csvBlockInfo))
 				{
 					Debug.LogError("[GameStage] InitBlockMap, Invalid CSVBlockInfo : " + info.blockKey );
 					continue;
 				}
 				for(int j = 0; j < info.blockCount; j++)
 				{
-					blockInfoList[blockInfoListIdx].Init(cSVBlockInfo, info.blockDuration);
+					blockInfoList[blockInfoListIdx].Init(csvBlockInfo, info.blockDuration);
 					blockInfoListIdx++;
 				}
 			}
@@ -83,7 +83,7 @@ public class GameStrategyNormal : GameStrategy
 			// 특수 블럭 생성
 			ApplyBlockInfoListByBoxSpecial(blockInfoList);
 
-			int duration2 = (int)m_csvStageTable.durationNum;
+			int rowDuration = (int)m_csvStageTable.durationNum;
 			int setIdx = 0;
 			// blockInfoList 값을 기반으로 m_blockMap을 채운다.
 			for(int i = 0; i < rowNum ; i++)
@@ -113,13 +113,13 @@ public class GameStrategyNormal : GameStrategy
 						break;
 					case Const.BlockType.Box:
 					case Const.BlockType.BoxTriangle:
-						inf[j].initDuration = (int)duration2;
+						inf[j].initDuration = (int)rowDuration;
 						break;
 					case Const.BlockType.BoxDouble:
-						inf[j].initDuration = (int)(duration2*2);
+						inf[j].initDuration = (int)(rowDuration*2);
 						break;
 					case Const.BlockType.BoxDoublePointFive:
-						inf[j].initDuration = (int)(duration2*2.5f);
+						inf[j].initDuration = (int)(rowDuration*2.5f);
 						break;
 					default:
 						Debug.LogError("[GameStage] Invalid BlockType : " + inf[j].blockType);
@@ -130,7 +130,7 @@ public class GameStrategyNormal : GameStrategy
 				BaseShuffle.ShuffleArray<BlockInfo>(inf);
 
 				m_blockMap.Add(inf);
-				duration2 += m_csvStageTable.durationOpt;
+				rowDuration += m_csvStageTable.durationOpt;
 			}
 		}
 		else
