@@ -45,7 +45,7 @@ public class GameStrategyNormal : GameStrategy
 			}
 			for(int i = 0; i < m_csvStageTable.doubleBox; i++)
 			{
-				blockInfoList[blockInfoListIdx].Init( CSVManager.Inst.GetBlockInfoRandom(Const.BlockType.BoxDouble) , (int)(duration*2) );
+				blockInfoList[blockInfoListIdx].Init( CSVManager.Inst.GetBlockInfoRandom(Const.BlockType.BoxDouble) , duration*2 );
 				blockInfoListIdx++;
 			}
 			for(int i = 0; i < m_csvStageTable.doublepointfiveBox; i++)
@@ -88,7 +88,7 @@ public class GameStrategyNormal : GameStrategy
 			// blockInfoList 값을 기반으로 m_blockMap을 채운다.
 			for(int i = 0; i < rowNum ; i++)
 			{
-				BlockInfo[] inf = new BlockInfo[7];
+				BlockInfo[] inf = new BlockInfo[Const.BlockCountInLine];
 				for(int j = 0; j < Const.BlockCountInLine ; j++)
 				{
 					inf[j].Reset();
@@ -113,10 +113,10 @@ public class GameStrategyNormal : GameStrategy
 						break;
 					case Const.BlockType.Box:
 					case Const.BlockType.BoxTriangle:
-						inf[j].initDuration = (int)rowDuration;
+						inf[j].initDuration = rowDuration;
 						break;
 					case Const.BlockType.BoxDouble:
-						inf[j].initDuration = (int)(rowDuration*2);
+						inf[j].initDuration = rowDuration*2;
 						break;
 					case Const.BlockType.BoxDoublePointFive:
 						inf[j].initDuration = (int)(rowDuration*2.5f);
