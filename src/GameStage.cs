@@ -407,11 +407,11 @@ public class GameStage : MonoBehaviour
 						value = m_waitBallTimeScaleValue[i];
 					}
 				}
-				int targetAlpha = value - 1;
-				if (targetAlpha > 0)
+				int timeScaleAdd = value - 1;
+				if (timeScaleAdd > 0)
 				{
-					if (m_timeScaleAddByWaitTime != targetAlpha)
-						SetWaitBallTimeScaleAdd(targetAlpha);
+					if (m_timeScaleAddByWaitTime != timeScaleAdd)
+						SetWaitBallTimeScaleAdd(timeScaleAdd);
 				}
 			}
 			break;
@@ -587,18 +587,18 @@ public class GameStage : MonoBehaviour
 			m_turnDataPre.Reset();
 
 			//겹치지 않는 CharInfo 입력
-			int rndCharId = UserData.Inst.charId;
+			int charId = UserData.Inst.charId;
 			if (m_isTutorialStage)
-				rndCharId = 1;
-			if (CSVManager.Inst.charInfo.TryGetValue(rndCharId, out m_csvCharInfo) == false)
+				charId = 1;
+			if (CSVManager.Inst.charInfo.TryGetValue(charId, out m_csvCharInfo) == false)
 			{
-				Debug.LogError("[Ball] Init Invalid CharInfoKey : " + rndCharId);
-				rndCharId = 1;
-				CSVManager.Inst.charInfo.TryGetValue(rndCharId, out m_csvCharInfo);
+				Debug.LogError("[Ball] Init Invalid CharInfoKey : " + charId);
+				charId = 1;
+				CSVManager.Inst.charInfo.TryGetValue(charId, out m_csvCharInfo);
 			}
 
 			m_goCharacter.Init(m_csvCharInfo, m_goUserBallShotPos.ballStartPos);
-			InitBall(rndCharId, GetInitBallCount());
+			InitBall(charId, GetInitBallCount());
 
 			m_goUserBall.transform.localPosition = m_goUserBallShotPos.ballStartPos;
 
@@ -609,10 +609,10 @@ public class GameStage : MonoBehaviour
 			int waitTimeTimeScaleCount = (int)Const.Inst.GetSystemValue(CSVSystemValue.Key.WaitTimeTimeScaleCount);
 			for (int i = 0; i < waitTimeTimeScaleCount; i++)
 			{
-				int targetS = (int)Const.Inst.GetSystemValue((CSVSystemValue.Key)(CSVSystemValue.Key.WaitTimeTimeScale1 + i * 2));
-				int timeSc = (int)Const.Inst.GetSystemValue((CSVSystemValue.Key)(CSVSystemValue.Key.WaitTimeTimeScale1Timing + i * 2));
-				m_waitBallTimeScaleCheckTime.Add(targetS);
-				m_waitBallTimeScaleValue.Add(timeSc);
+				int checkTime = (int)Const.Inst.GetSystemValue((CSVSystemValue.Key)(CSVSystemValue.Key.WaitTimeTimeScale1 + i * 2));
+				int scaleValue = (int)Const.Inst.GetSystemValue((CSVSystemValue.Key)(CSVSystemValue.Key.WaitTimeTimeScale1Timing + i * 2));
+				m_waitBallTimeScaleCheckTime.Add(checkTime);
+				m_waitBallTimeScaleValue.Add(scaleValue);
 			}
 
 			SetBallShotPos(m_goUserBallShotPos.ballStartPos);
@@ -623,9 +623,9 @@ public class GameStage : MonoBehaviour
 				int skillKey = 400 + i;
 				int idx = (int)Const.Inst.GetSystemValue((CSVSystemValue.Key)skillKey);
 				CSVSkillInfo csv;
-				Const.SkillSlotStatus status1 = UserData.Inst.GetSkillSlotStatus(i, idx, out csv);
-				m_goSkillButton[i].InitSkill(i, status1, csv);
-				if (status1 == Const.SkillSlotStatus.Equipped)
+				Const.SkillSlotStatus slotStatus = UserData.Inst.GetSkillSlotStatus(i, idx, out csv);
+				m_goSkillButton[i].InitSkill(i, slotStatus, csv);
+				if (slotStatus == Const.SkillSlotStatus.Equipped)
 				{
 					LoadSkillEffectEquip((Const.SkillType)csv.skillType, csv.param);
 				}
@@ -1277,8 +1277,8 @@ public class GameStage : MonoBehaviour
 
 				SoundManager.Inst.PlaySfx(Const.SoundType.SkillIronBall);
 			}
-			SecInt[] param1 = m_csvSkillInfo.param;
-			int ironBallCharId = param1[0].Data;
+			SecInt[] ironBallParam = m_csvSkillInfo.param;
+			int ironBallCharId = ironBallParam[0].Data;
             InitBall(ironBallCharId, 1 /*고정1*/);
             break;
         case Const.SkillType.EnhancePower:
@@ -1292,8 +1292,8 @@ public class GameStage : MonoBehaviour
 
 				SoundManager.Inst.PlaySfx(Const.SoundType.SkillEnhance);
 			}
-			SecInt[] param2 = m_csvSkillInfo.param;
-			int enhanceBallCharId = param2[1].Data;
+			SecInt[] enhanceParam = m_csvSkillInfo.param;
+			int enhanceBallCharId = enhanceParam[1].Data;
             InitBall(enhanceBallCharId, GetInitBallCount());
             break;
         case Const.SkillType.Electric:
@@ -1335,8 +1335,8 @@ public class GameStage : MonoBehaviour
 				SoundManager.Inst.PlaySfx(Const.SoundType.SkillBerserker);
 			}
 			SecInt[] berserkerParam = m_csvSkillInfo.param;
-			int enhanceBallCharId1 = berserkerParam[2].Data;
-			InitBall(enhanceBallCharId1, GetInitBallCount());
+			int berserkerBallCharId = berserkerParam[2].Data;
+			InitBall(berserkerBallCharId, GetInitBallCount());
 			break;
 		case Const.SkillType.ClaymoreBall:
 			{
@@ -1355,10 +1355,10 @@ public class GameStage : MonoBehaviour
 			break;
 		case Const.SkillType.GuardBlock:
 			{
-				SecInt[] param9 = m_csvSkillInfo.param;
-				int blockKey = param9[0].Data;
-				int y = param9[1].Data; //y - 1 위로 생성됨
-				int blockPercent = param9[2].Data;
+				SecInt[] guardBlockParam = m_csvSkillInfo.param;
+				int blockKey = guardBlockParam[0].Data;
+				int y = guardBlockParam[1].Data; //y - 1 위로 생성됨
+				int blockPercent = guardBlockParam[2].Data;
 
 				CSVBlockInfo csvBlock = null;
 				if (CSVManager.Inst.blockInfo.TryGetValue(blockKey, out csvBlock) == false)
@@ -1492,12 +1492,12 @@ public class GameStage : MonoBehaviour
 		case Const.SkillType.CreateItemLineUD:
 		case Const.SkillType.CreateItemLineLR:
 			{
-				SecInt[] param3 = m_csvSkillInfo.param;
-				int createCount = param3[0].Data;
+				SecInt[] createItemParam = m_csvSkillInfo.param;
+				int createCount = createItemParam[0].Data;
 				int startX = 0;
 				int endX = BBTAN_BLOCK_COUNT_X - 1;
-				int startY = param3[1].Data;
-				int endY = param3[2].Data;
+				int startY = createItemParam[1].Data;
+				int endY = createItemParam[2].Data;
 
 				CSVBlockInfo csvBlock = null;
 				List<CSVBlockInfo> csvBlockList = null;
