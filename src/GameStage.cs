@@ -260,7 +260,7 @@ public class GameStage : MonoBehaviour
 	{
 		for (int i = 0; i < (int)ActionUIType.Max; i++)
 		{
-			GameObject effect = CSVManager.Inst.GetEffectPrefab((Const.EffectType)(Const.EffectType.ActionUINoticeCool + i));
+			GameObject effect = CSVManager.Inst.GetEffectPrefab(Const.EffectType.ActionUINoticeCool + i);
 			GameObject effectGo = NGUITools.AddChild(m_parentActionUI, effect);
 			effectGo.SetActive(false);
 			m_effectActionUI[i] = effectGo.GetComponent<EffectParticle>();
@@ -334,10 +334,9 @@ public class GameStage : MonoBehaviour
 				bool isEquipped = false;
 				for (int i = 0; i < GameUserData.EquippedSkillMaxSlot; i++)
 				{
-					int skillKey = 400 + i;
-					int idx = (int)Const.Inst.GetSystemValue((CSVSystemValue.Key)skillKey);
+					int openStageNum = (int)Const.Inst.GetSystemValue(CSVSystemValue.Key.SkillSlotOpenStageNum0 + i);
 					CSVSkillInfo csv;
-					Const.SkillSlotStatus status = UserData.Inst.GetSkillSlotStatus(i, idx, out csv);
+					Const.SkillSlotStatus status = UserData.Inst.GetSkillSlotStatus(i, openStageNum, out csv);
 					if (status == Const.SkillSlotStatus.Equipped)
 					{
 						isEquipped = true;
@@ -589,11 +588,11 @@ public class GameStage : MonoBehaviour
 			//겹치지 않는 CharInfo 입력
 			int charId = UserData.Inst.charId;
 			if (m_isTutorialStage)
-				charId = 1;
+				charId = Const.BasicCharacterKey;
 			if (CSVManager.Inst.charInfo.TryGetValue(charId, out m_csvCharInfo) == false)
 			{
 				Debug.LogError("[Ball] Init Invalid CharInfoKey : " + charId);
-				charId = 1;
+				charId = Const.BasicCharacterKey;
 				CSVManager.Inst.charInfo.TryGetValue(charId, out m_csvCharInfo);
 			}
 
@@ -609,8 +608,8 @@ public class GameStage : MonoBehaviour
 			int waitTimeTimeScaleCount = (int)Const.Inst.GetSystemValue(CSVSystemValue.Key.WaitTimeTimeScaleCount);
 			for (int i = 0; i < waitTimeTimeScaleCount; i++)
 			{
-				int checkTime = (int)Const.Inst.GetSystemValue((CSVSystemValue.Key)(CSVSystemValue.Key.WaitTimeTimeScale1 + i * 2));
-				int scaleValue = (int)Const.Inst.GetSystemValue((CSVSystemValue.Key)(CSVSystemValue.Key.WaitTimeTimeScale1Timing + i * 2));
+				int checkTime = (int)Const.Inst.GetSystemValue(CSVSystemValue.Key.WaitTimeTimeScale1 + i * 2);
+				int scaleValue = (int)Const.Inst.GetSystemValue(CSVSystemValue.Key.WaitTimeTimeScale1Timing + i * 2);
 				m_waitBallTimeScaleCheckTime.Add(checkTime);
 				m_waitBallTimeScaleValue.Add(scaleValue);
 			}
@@ -620,10 +619,9 @@ public class GameStage : MonoBehaviour
 			ResetSkillInfo();
 			for (int i = 0; i < GameUserData.EquippedSkillMaxSlot; i++)
 			{
-				int skillKey = 400 + i;
-				int idx = (int)Const.Inst.GetSystemValue((CSVSystemValue.Key)skillKey);
+				int openStageNum = (int)Const.Inst.GetSystemValue(CSVSystemValue.Key.SkillSlotOpenStageNum0 + i);
 				CSVSkillInfo csv;
-				Const.SkillSlotStatus slotStatus = UserData.Inst.GetSkillSlotStatus(i, idx, out csv);
+				Const.SkillSlotStatus slotStatus = UserData.Inst.GetSkillSlotStatus(i, openStageNum, out csv);
 				m_goSkillButton[i].InitSkill(i, slotStatus, csv);
 				if (slotStatus == Const.SkillSlotStatus.Equipped)
 				{
