@@ -21,9 +21,9 @@ public class GameGlobalManager
 	public void Reset()
 	{
 	}
-	public void SetSessionCookie(string s)
+	public void SetSessionCookie(string cookie)
 	{
-		m_sessionIdent = s;
+		m_sessionIdent = cookie;
 	}
 
 	public string GetSessionCookie()
