@@ -457,7 +457,7 @@ public class UserData : MonoBehaviour
 
 	public Const.InvenSkillStatus GetInvenSkillStatus( Const.SkillType skillType, out CSVSkillInfo csv )
 	{
-		for( int i=0;i<3;++i )
+		for( int i=0;i<GameUserData.EquippedSkillMaxSlot;++i )
 		{
 			CSVSkillInfo equipCsv = GetSkillSlot( i );
 			if( equipCsv == null )
@@ -696,9 +696,9 @@ public class UserData : MonoBehaviour
 		}
 		
 		bool unlock = false;
-		for( int index=0;index<3;++index )
+		for( int index=0;index<GameUserData.EquippedSkillMaxSlot;++index )
 		{
-			int key = 400+index;
+			int key = (int)CSVSystemValue.Key.SkillSlotOpenStageNum0+index;
 			int unlockStage = (int)Const.Inst.GetSystemValue( (CSVSystemValue.Key)key );
 			CSVSkillInfo csv;
 			Const.SkillSlotStatus status = Inst.GetSkillSlotStatus( index, unlockStage, out csv );
@@ -1098,7 +1098,7 @@ public class UserData : MonoBehaviour
 	{
 		m_challenge.record = record;
 		m_challenge.charId = m_dynamic.charId;
-		for( int i=0; i<3; i++ )
+		for( int i=0; i<GameUserData.EquippedSkillMaxSlot; i++ )
 		{
 			m_challenge.SetSkill( i, m_dynamic.GetSkillSlot(i) );
 		}
@@ -1499,7 +1499,7 @@ public class UserData : MonoBehaviour
 		Save();
 		SetModifiedAll();
 
-		if( (int)StageManager.Inst.currStage == 0 )
+		if( StageManager.Inst.currStage == StageManager.StageType.Login )
 		{
 			PopupManager.Inst.AddLoading();
 			LoginStage.Inst.SetStatus( LoginStage.LoginStatus.Login );
