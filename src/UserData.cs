@@ -341,8 +341,7 @@ public class UserData : MonoBehaviour
 
 	public void Load()
 	{
-		int TimeStamp = SecurityPlayerPrefs.GetInt( "TimeStamp", -1 );
-		m_timestamp = TimeStamp;
+		m_timestamp = SecurityPlayerPrefs.GetInt( "TimeStamp", -1 );
 
 		m_userStuff.Load();
 		m_account.Load();
@@ -1507,7 +1506,7 @@ public class UserData : MonoBehaviour
 		else
 		{
 			ProtocolManager.Inst.isLogin = false;
-			StartCoroutine( ProtocolManager.Inst.Login( (int ret, ProtocolError errorCode, int errorCode2) => { CallbackLogin( ret, errorCode, errorCode2 ); } ) );
+			StartCoroutine( ProtocolManager.Inst.Login( (int ret, ProtocolError error, int errorCode) => { CallbackLogin( ret, error, errorCode ); } ) );
 		}
 	}
 
