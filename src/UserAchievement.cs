@@ -129,18 +129,18 @@ public class UserAchievement
             {
                 // 番兵6人
                 int[] spoonzIdArray = { 1, 2, 3, 4, 12, 13 };
-                bool isAllOwn = false;
+                bool isNotAllOwn = false;
                 for ( int i = 0; i < spoonzIdArray.Length; ++i )
                 {
                     Const.InvenCharStatus status = UserData.Inst.inven.GetInvenCharStatus( spoonzIdArray[i] );
                     if ( status == Const.InvenCharStatus.NotOwn )
                     {
-                        isAllOwn = true;
+                        isNotAllOwn = true;
                         break;
                     }
                 }
 
-                if ( isAllOwn == false )
+                if ( isNotAllOwn == false )
                 {
                     // 全所持
                     return true;
