@@ -97,16 +97,16 @@ public class UserStage
 	public void TestChangeClearStageNum(int stageNum)
 	{
 		List<int> remove = new List<int>();
-		foreach (int num in m_stageData.Keys)
+		foreach (int key in m_stageData.Keys)
 		{
-			if (num > stageNum)
+			if (key > stageNum)
 			{
-				remove.Add(num);
+				remove.Add(key);
 			}
 		}
-		foreach (int num in remove)
+		foreach (int key in remove)
 		{
-			m_stageData.Remove(num);
+			m_stageData.Remove(key);
 		}
 	}
 
