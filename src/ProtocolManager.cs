@@ -91,7 +91,7 @@ public class ProtocolManager : MonoBehaviour
 		GetVersionState ret = m_getVersion;
 		m_getVersion = GetVersionState.None;
 		if( func != null ) {
-			func( (int)ret, NetworkManager.Inst.error, (int)NetworkManager.Inst.errorResponseCode );
+			func( (int)ret, NetworkManager.Inst.error, NetworkManager.Inst.errorResponseCode );
 		}
 	}
 	public static void OnResGetVersion( bool response )
@@ -238,7 +238,7 @@ public class ProtocolManager : MonoBehaviour
 		LoginState ret = m_login;
 		m_login = LoginState.None;
 		if( func != null ) {
-			func( (int)ret, NetworkManager.Inst.error, (int)NetworkManager.Inst.errorResponseCode );
+			func( (int)ret, NetworkManager.Inst.error, NetworkManager.Inst.errorResponseCode );
 		}
 	}
 	public static void OnResLogin( bool response )
@@ -332,7 +332,7 @@ public class ProtocolManager : MonoBehaviour
 		ProtocolState ret = m_state[(int)protocol];
 		m_state[(int)protocol] = ProtocolState.None;
 		if( func != null ) {
-			func( (int)ret, NetworkManager.Inst.error, (int)NetworkManager.Inst.errorResponseCode );
+			func( (int)ret, NetworkManager.Inst.error, NetworkManager.Inst.errorResponseCode );
 		}
 	}
 	public static void OnResGetUserDataAll( bool response )
@@ -433,7 +433,7 @@ public class ProtocolManager : MonoBehaviour
 		ProtocolState ret = m_state[(int)protocol];
 		m_state[(int)protocol] = ProtocolState.None;
 		if( func != null ) {
-			func( (int)ret, NetworkManager.Inst.error, (int)NetworkManager.Inst.errorResponseCode );
+			func( (int)ret, NetworkManager.Inst.error, NetworkManager.Inst.errorResponseCode );
 		}
 	}
 	public static void OnResGetUserStage( bool response )
@@ -505,7 +505,7 @@ public class ProtocolManager : MonoBehaviour
 		ProtocolState ret = m_state[(int)protocol];
 		m_state[(int)protocol] = ProtocolState.None;
 		if( func != null ) {
-			func( (int)ret, NetworkManager.Inst.error, (int)NetworkManager.Inst.errorResponseCode );
+			func( (int)ret, NetworkManager.Inst.error, NetworkManager.Inst.errorResponseCode );
 		}
 	}
 	public static void OnResGetUserReward( bool response )
@@ -616,7 +616,7 @@ public class ProtocolManager : MonoBehaviour
 		ProtocolState ret = m_state[(int)protocol];
 		m_state[(int)protocol] = ProtocolState.None;
 		if( func != null ) {
-			func( (int)ret, NetworkManager.Inst.error, (int)NetworkManager.Inst.errorResponseCode );
+			func( (int)ret, NetworkManager.Inst.error, NetworkManager.Inst.errorResponseCode );
 		}
 	}
 	public static void OnResGetFriendStageNum( bool response )
@@ -701,7 +701,7 @@ public class ProtocolManager : MonoBehaviour
 		ProtocolState ret = m_state[(int)protocol];
 		m_state[(int)protocol] = ProtocolState.None;
 		if( func != null ) {
-			func( (int)ret, NetworkManager.Inst.error, (int)NetworkManager.Inst.errorResponseCode );
+			func( (int)ret, NetworkManager.Inst.error, NetworkManager.Inst.errorResponseCode );
 		}
 	}
 	public static void OnResFriendStageRank( bool response )
@@ -769,7 +769,7 @@ public class ProtocolManager : MonoBehaviour
 		ProtocolState ret = m_state[(int)protocol];
 		m_state[(int)protocol] = ProtocolState.None;
 		if( func != null ) {
-			func( (int)ret, NetworkManager.Inst.error, (int)NetworkManager.Inst.errorResponseCode );
+			func( (int)ret, NetworkManager.Inst.error, NetworkManager.Inst.errorResponseCode );
 		}
 	}
 	public static void OnResFriendChallengeRank( bool response )
@@ -843,7 +843,7 @@ public class ProtocolManager : MonoBehaviour
 			ProtocolState ret = m_state[(int)protocol];
 			m_state[(int)protocol] = ProtocolState.None;
 			if( func != null ) {
-				func( (int)ret, NetworkManager.Inst.error, (int)NetworkManager.Inst.errorResponseCode );
+				func( (int)ret, NetworkManager.Inst.error, NetworkManager.Inst.errorResponseCode );
 			}
 		}
 		else {
@@ -853,7 +853,7 @@ public class ProtocolManager : MonoBehaviour
 			ProtocolState ret = m_state[(int)protocol];
 			m_state[(int)protocol] = ProtocolState.None;
 			if( func != null ) {
-				func( (int)ret, NetworkManager.Inst.error, (int)NetworkManager.Inst.errorResponseCode );
+				func( (int)ret, NetworkManager.Inst.error, NetworkManager.Inst.errorResponseCode );
 			}
 		}
 	}
@@ -943,7 +943,7 @@ public class ProtocolManager : MonoBehaviour
 			ProtocolState ret = m_state[(int)protocol];
 			m_state[(int)protocol] = ProtocolState.None;
 			if( func != null ) {
-				func( (int)ret, NetworkManager.Inst.error, (int)NetworkManager.Inst.errorResponseCode );
+				func( (int)ret, NetworkManager.Inst.error, NetworkManager.Inst.errorResponseCode );
 			}
 		}
 		else {
@@ -953,7 +953,7 @@ public class ProtocolManager : MonoBehaviour
 			ProtocolState ret = m_state[(int)protocol];
 			m_state[(int)protocol] = ProtocolState.None;
 			if( func != null ) {
-				func( (int)ret, NetworkManager.Inst.error, (int)NetworkManager.Inst.errorResponseCode );
+				func( (int)ret, NetworkManager.Inst.error, NetworkManager.Inst.errorResponseCode );
 			}
 		}
 	}
@@ -1088,7 +1088,7 @@ public class ProtocolManager : MonoBehaviour
 		ProtocolState ret = m_state[(int)protocol];
 		m_state[(int)protocol] = ProtocolState.None;
 		if( func != null ) {
-			func( (int)ret, NetworkManager.Inst.error, (int)NetworkManager.Inst.errorResponseCode );
+			func( (int)ret, NetworkManager.Inst.error, NetworkManager.Inst.errorResponseCode );
 		}
 	}
 	public static void OnResVerifyReceipt_google( bool response )
@@ -1159,7 +1159,7 @@ public class ProtocolManager : MonoBehaviour
 		ProtocolState ret = m_state[(int)protocol];
 		m_state[(int)protocol] = ProtocolState.None;
 		if( func != null ) {
-			func( (int)ret, NetworkManager.Inst.error, (int)NetworkManager.Inst.errorResponseCode );
+			func( (int)ret, NetworkManager.Inst.error, NetworkManager.Inst.errorResponseCode );
 		}
 	}
 	public static void OnResVerifyReceipt_apple( bool response )
@@ -1224,7 +1224,7 @@ public class ProtocolManager : MonoBehaviour
 		ProtocolState ret = m_state[(int)protocol];
 		m_state[(int)protocol] = ProtocolState.None;
 		if( func != null ) {
-			func( (int)ret, NetworkManager.Inst.error, (int)NetworkManager.Inst.errorResponseCode );
+			func( (int)ret, NetworkManager.Inst.error, NetworkManager.Inst.errorResponseCode );
 		}
 	}
 	public static void OnResSaveActionLog( bool response )
@@ -1296,7 +1296,7 @@ public class ProtocolManager : MonoBehaviour
 		ProtocolState ret = m_state[(int)protocol];
 		m_state[(int)protocol] = ProtocolState.None;
 		if( func != null ) {
-			func( (int)ret, NetworkManager.Inst.error, (int)NetworkManager.Inst.errorResponseCode );
+			func( (int)ret, NetworkManager.Inst.error, NetworkManager.Inst.errorResponseCode );
 		}
 	}
 	public static void OnResSavePurchaseLog( bool response )
@@ -1366,7 +1366,7 @@ public class ProtocolManager : MonoBehaviour
 		ProtocolState ret = m_state[(int)protocol];
 		m_state[(int)protocol] = ProtocolState.None;
 		if( func != null ) {
-			func( (int)ret, NetworkManager.Inst.error, (int)NetworkManager.Inst.errorResponseCode );
+			func( (int)ret, NetworkManager.Inst.error, NetworkManager.Inst.errorResponseCode );
 		}
 	}
 	public static void OnResSaveUserFriend( bool response )
