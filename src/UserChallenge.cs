@@ -35,10 +35,10 @@ public class UserChallenge
         }
     }
 
-    private int[] m_skillId = new int[3];
+    private int[] m_skillId = new int[GameUserData.EquippedSkillMaxSlot];
     public int GetSkillSlot( int index )
     {
-        if ( index >= 0 && index < 3 )
+        if ( index >= 0 && index < GameUserData.EquippedSkillMaxSlot )
         {
             return m_skillId[index];
         }
@@ -47,7 +47,7 @@ public class UserChallenge
     public void SetSkill( int index, int key )
     {
         SetModified();
-        if ( index >= 0 && index < 3 )
+        if ( index >= 0 && index < GameUserData.EquippedSkillMaxSlot )
         {
             m_skillId[index] = key;
         }
@@ -75,7 +75,7 @@ public class UserChallenge
     {
         m_record.Data = 0;
         m_charId.Data = 1;
-        for ( int i = 0; i < 3; ++i )
+        for ( int i = 0; i < GameUserData.EquippedSkillMaxSlot; ++i )
         {
             m_skillId[i] = 0;
         }
@@ -86,7 +86,7 @@ public class UserChallenge
     {
         SecurityPlayerPrefs.SetInt( "Challenge_Record", m_record.Data );
         SecurityPlayerPrefs.SetInt( "Challenge_CharId", m_charId.Data );
-        for ( int i = 0; i < 3; ++i )
+        for ( int i = 0; i < GameUserData.EquippedSkillMaxSlot; ++i )
         {
             SecurityPlayerPrefs.SetInt( string.Format( "Challenge_SkillId{0:00}", i ), m_skillId[i] );
         }
@@ -98,7 +98,7 @@ public class UserChallenge
     {
         m_record.Data = SecurityPlayerPrefs.GetInt( "Challenge_Record", 0 );
         m_charId.Data = SecurityPlayerPrefs.GetInt( "Challenge_CharId", 1 );
-        for ( int i = 0; i < 3; ++i )
+        for ( int i = 0; i < GameUserData.EquippedSkillMaxSlot; ++i )
         {
             m_skillId[i] = SecurityPlayerPrefs.GetInt( string.Format( "Challenge_SkillId{0:00}", i ), 0 );
         }
@@ -119,7 +119,7 @@ public class UserChallenge
     {
         record = data.record;
         charId = data.charId;
-        for ( int i = 0; i < 3; ++i )
+        for ( int i = 0; i < GameUserData.EquippedSkillMaxSlot; ++i )
         {
             SetSkill( i, data.GetSkillSlot( i ) );
         }

@@ -10,7 +10,7 @@ public class UserDynamic
 	private SecInt       m_charId = new SecInt(1);		// 현재 선택된 캐릭터 idx
 	private SecInt       m_clearStageNum = new SecInt(0);		// 클리어된 최고 스테이지 번호
 	private SecIntTime[] m_chargeStartTime = new SecIntTime[(int)ChargeTimeType.Max];	// 충전 시작시간 - Unix Time (31bit 까지)
-	private SecInt[]     m_skillId = new SecInt[3];		// 스킬 순서대로 3개
+	private SecInt[]     m_skillId = new SecInt[GameUserData.EquippedSkillMaxSlot];		// 스킬 순서대로 3개
 	private int m_lastStageNum;
 	private bool m_isModified;
 
@@ -103,7 +103,7 @@ public class UserDynamic
 	// 스킬 번호 가져오기
 	public int GetSkillSlot( int index )
 	{
-		if( index >= 0 && index < 3 ) {
+		if( index >= 0 && index < GameUserData.EquippedSkillMaxSlot ) {
 			return m_skillId[index].Data;
 		}
 		return 0;
@@ -112,7 +112,7 @@ public class UserDynamic
 	public void SetSkillSlot( int index, int key )
 	{
 		SetModified();
-		if( index >= 0 && index < 3  ) {
+		if( index >= 0 && index < GameUserData.EquippedSkillMaxSlot  ) {
 			m_skillId[index].Data = key;
 		}
 	}
@@ -139,7 +139,7 @@ public class UserDynamic
 		for( int i=0; i<(int)ChargeTimeType.Max; ++i ) {
 			m_chargeStartTime[i].Data = 0;
 		}
-		for( int i=0; i<3; ++i ) {
+		for( int i=0; i<GameUserData.EquippedSkillMaxSlot; ++i ) {
 			m_skillId[i].Data = 0;
 		}
 	}
@@ -154,7 +154,7 @@ public class UserDynamic
 			string keyName = string.Format("ChargeStartTime{0:00}", i);
 			SecurityPlayerPrefs.SetInt(keyName, m_chargeStartTime[i].Data);
 		}
-		for( int i=0; i<3; ++i ) {
+		for( int i=0; i<GameUserData.EquippedSkillMaxSlot; ++i ) {
 			string keyName = string.Format("SkillSlot_SkillId{0:00}", i);
 			SecurityPlayerPrefs.SetInt(keyName, m_skillId[i].Data);
 		}
@@ -172,7 +172,7 @@ public class UserDynamic
 			m_chargeStartTime[i].Data = SecurityPlayerPrefs.GetInt(keyName, 0);
 		}
 		UpdateHeartCount();
-		for( int i=0; i<3; ++i ) {
+		for( int i=0; i<GameUserData.EquippedSkillMaxSlot; ++i ) {
 			string keyName = string.Format("SkillSlot_SkillId{0:00}", i);
 			m_skillId[i].Data = SecurityPlayerPrefs.GetInt(keyName, 0);
 		}
@@ -192,7 +192,7 @@ public class UserDynamic
 		for( int i=0; i<(int)ChargeTimeType.Max; ++i ) {
 			m_chargeStartTime[i].Data = data.GetChargeTime((ChargeTimeType)i);
 		}
-		for( int i=0; i<3; ++i ) {
+		for( int i=0; i<GameUserData.EquippedSkillMaxSlot; ++i ) {
 			m_skillId[i].Data = data.GetSkillSlot(i);
 		}
 		m_isModified = data.isModified;
