@@ -21,7 +21,7 @@ public class UserChallenge
         }
     }
 
-    private SecInt m_charId = new SecInt( 1 );
+    private SecInt m_charId = new SecInt( Const.BasicCharacterKey );
     public int charId
     {
         get
@@ -74,7 +74,7 @@ public class UserChallenge
     public void Reset()
     {
         m_record.Data = 0;
-        m_charId.Data = 1;
+        m_charId.Data = Const.BasicCharacterKey;
         for ( int i = 0; i < GameUserData.EquippedSkillMaxSlot; ++i )
         {
             m_skillId[i] = 0;
@@ -97,7 +97,7 @@ public class UserChallenge
     public void Load()
     {
         m_record.Data = SecurityPlayerPrefs.GetInt( "Challenge_Record", 0 );
-        m_charId.Data = SecurityPlayerPrefs.GetInt( "Challenge_CharId", 1 );
+        m_charId.Data = SecurityPlayerPrefs.GetInt( "Challenge_CharId", Const.BasicCharacterKey );
         for ( int i = 0; i < GameUserData.EquippedSkillMaxSlot; ++i )
         {
             m_skillId[i] = SecurityPlayerPrefs.GetInt( string.Format( "Challenge_SkillId{0:00}", i ), 0 );
@@ -157,7 +157,7 @@ public class UserChallenge
                 // SDK側追加分
                 if ( CSVManager.Inst.charInfo.ContainsKey( charId ) == false )
                 {
-                    m_charId.Data = 1;
+                    m_charId.Data = Const.BasicCharacterKey;
                 }
                 SetModifiedFalse();
             }

@@ -7,7 +7,7 @@ public class UserDynamic
 	private string debugName = "UserDynamic";		// 로그에 표시되는 문자열
 	private SecInt       m_coin = new SecInt(0);		// 코인 개수
 	private SecInt       m_heart = new SecInt(0);		// 하트 개수
-	private SecInt       m_charId = new SecInt(1);		// 현재 선택된 캐릭터 idx
+	private SecInt       m_charId = new SecInt(Const.BasicCharacterKey);		// 현재 선택된 캐릭터 idx
 	private SecInt       m_clearStageNum = new SecInt(0);		// 클리어된 최고 스테이지 번호
 	private SecIntTime[] m_chargeStartTime = new SecIntTime[(int)ChargeTimeType.Max];	// 충전 시작시간 - Unix Time (31bit 까지)
 	private SecInt[]     m_skillId = new SecInt[GameUserData.EquippedSkillMaxSlot];		// 스킬 순서대로 3개
@@ -134,7 +134,7 @@ public class UserDynamic
 	{
 		m_coin.Data = (int)Const.Inst.GetSystemValue(CSVSystemValue.Key.BeginnerCoin);
 		m_heart.Data = 5;
-		m_charId.Data = 1;
+		m_charId.Data = Const.BasicCharacterKey;
 		m_clearStageNum.Data = 0;
 		for( int i=0; i<(int)ChargeTimeType.Max; ++i ) {
 			m_chargeStartTime[i].Data = 0;
@@ -165,7 +165,7 @@ public class UserDynamic
 	{
 		m_coin.Data = SecurityPlayerPrefs.GetInt("Coin", (int)Const.Inst.GetSystemValue(CSVSystemValue.Key.BeginnerCoin));
 		m_heart.Data = SecurityPlayerPrefs.GetInt("Heart", 5);
-		m_charId.Data = SecurityPlayerPrefs.GetInt("CharInfoKey", 1);
+		m_charId.Data = SecurityPlayerPrefs.GetInt("CharInfoKey", Const.BasicCharacterKey);
 		m_clearStageNum.Data = SecurityPlayerPrefs.GetInt("ClearStageNum", 0);
 		for( int i=0; i<(int)ChargeTimeType.Max; ++i ) {
 			string keyName = string.Format("ChargeStartTime{0:00}", i);
@@ -247,7 +247,7 @@ public class UserDynamic
 					m_skillId[2].Data = dynamicNode.GetAttrValue("skillId_02").ToInt();
 
 					if( CSVManager.Inst.charInfo.ContainsKey(m_charId.Data) == false ) {
-						m_charId.Data = 1;
+						m_charId.Data = Const.BasicCharacterKey;
 					}
 					
 					SetModifiedFalse();
