@@ -223,13 +223,13 @@ public class UserBall : MonoBehaviour {
     SetForce(force, forceLength);
 
     // 이펙트 시간에 보정이 필요한 아이템을 장착중이라면 예상 궤적 대신 궤적공 발사 미리보기를 노출한다.
-    if (Const.Inst.showPreBall || GameStage.Inst.csvSkillInfo.skillType == 12) {
+    if (Const.Inst.showPreBall || GameStage.Inst.csvSkillInfo.skillType == (int)Const.SkillType.ShowPreBall) {
       SetShowPreBall();
     } else {
       SetShowGuideBall(preForcePos, forceLength);
     }
 
-    if (GameStage.Inst.csvSkillInfo.skillType == 9) {
+    if (GameStage.Inst.csvSkillInfo.skillType == (int)Const.SkillType.IronBall) {
       if (force.Count == 1) {
         float angle = Vector2.Angle(force[0], new Vector2(0, 1));
         if (force[0].x > 0) {
@@ -323,32 +323,32 @@ public class UserBall : MonoBehaviour {
     Const.Inst.UpdateTimeScale();
 
     // 스킬 발동 여부에 따라 발사되는 볼의 개수 조정
-    if (csvSkillInfo.skillType == 1) {
+    if (csvSkillInfo.skillType == (int)Const.SkillType.MultiShot) {
       // 보상형 더블 볼
       count = (count * csvSkillInfo.param[2].Data / 100);
     }
-    else if (csvSkillInfo.skillType == 2) {
+    else if (csvSkillInfo.skillType == (int)Const.SkillType.DoubleBall) {
       // 멀티 어텍 볼
       count = (count * csvSkillInfo.param[0].Data / 100);
     }
-    else if (csvSkillInfo.skillType == 11) {
+    else if (csvSkillInfo.skillType == (int)Const.SkillType.ClaymoreBall) {
       // 시간제 해금 볼
       charId = csvSkillInfo.param[1].Data;
       count = 1;
     }
     // 특수볼 유지
-    else if (csvSkillInfo.skillType == 9) {
+    else if (csvSkillInfo.skillType == (int)Const.SkillType.IronBall) {
       charId = csvSkillInfo.param[0].Data;
       count = 1;
 
       SoundManager.Inst.PlaySfx(Const.SoundType.SkillIronBallShot);
     }
     // 특수볼 지속시간
-    else if (csvSkillInfo.skillType == 10) {
+    else if (csvSkillInfo.skillType == (int)Const.SkillType.Berserker) {
       charId = csvSkillInfo.param[2].Data;
     }
     // 특수볼 1회
-    else if (csvSkillInfo.skillType == 6) {
+    else if (csvSkillInfo.skillType == (int)Const.SkillType.EnhancePower) {
       charId = csvSkillInfo.param[1].Data;
     }
 
@@ -421,11 +421,11 @@ public class UserBall : MonoBehaviour {
 
       // 가로로 분리되는 블럭은 한 개만 날아가기때문에 카운트 하지 않는다
       // 세로, 대각선
-      if (csvBlockInfo.blockIndex == 3) {
+      if (csvBlockInfo.blockIndex == (int)Const.SpecialBlockType.Divide) {
         divideCnt += block.GetCreateBallCount();
       }
       // 한줄 삭제 (가로,세로,대각선)
-      else if (csvBlockInfo.blockIndex == 6) {
+      else if (csvBlockInfo.blockIndex == (int)Const.SpecialBlockType.LineClear) {
         clearCnt += block.GetCreateBallCount();
       }
     }
@@ -485,7 +485,7 @@ public class UserBall : MonoBehaviour {
 
     for (int i = 0; i < m_force.Count; ++i) {
       Ball ball = null;
-      if (GameStage.Inst.csvSkillInfo.skillType == 9) {
+      if (GameStage.Inst.csvSkillInfo.skillType == (int)Const.SkillType.IronBall) {
         ball = m_ballIron;
       } else {
         if (m_ballList.Count <= m_shotBallIdx) {
@@ -501,7 +501,7 @@ public class UserBall : MonoBehaviour {
       }
 
       var ballPower = 1;
-      if (GameStage.Inst.csvSkillInfo.skillType == 6) {
+      if (GameStage.Inst.csvSkillInfo.skillType == (int)Const.SkillType.EnhancePower) {
         ballPower *= GameStage.Inst.csvSkillInfo.param[0].Data;
       }
 

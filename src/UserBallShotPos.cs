@@ -58,7 +58,7 @@ public class UserBallShotPos : MonoBehaviour
 
   public void SetGuideBallForce(List<Vector2> force)
   {
-    if (GameStage.Inst.csvSkillInfo.skillType == 9) {
+    if (GameStage.Inst.csvSkillInfo.skillType == (int)Const.SkillType.IronBall) {
       if (force.Count == 1) {
         float angle = Vector2.Angle(force[0], new Vector2(0, 1));
         if (force[0].x > 0) {
