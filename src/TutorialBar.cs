@@ -47,9 +47,9 @@ public class TutorialBar : MonoBehaviour
 		if(m_force != Vector2.zero && GameStage.Inst.force.Count == 1)
 		{
 			float angleRange = Const.Inst.GetSystemValue( CSVSystemValue.Key.TutorialBarAngleRange );	
-			var f = Vector2.Angle(GameStage.Inst.force[0], m_force);
+			var angleDiff = Vector2.Angle(GameStage.Inst.force[0], m_force);
 
-			if(Mathf.Abs(f) <= angleRange)
+			if(Mathf.Abs(angleDiff) <= angleRange)
 			{
 				m_isEnable = true;
 			}
@@ -61,8 +61,8 @@ public class TutorialBar : MonoBehaviour
 	
 	public	float	GetAngleDiff(Vector2 pos)
 	{
-		var pos1 = Vector2.Angle(pos, new Vector2(1,0));
-		var pos2 = Vector2.Angle(m_force, new Vector2(1,0));
-		return pos1 - pos2;
+		var posAngle = Vector2.Angle(pos, new Vector2(1,0));
+		var forceAngle = Vector2.Angle(m_force, new Vector2(1,0));
+		return posAngle - forceAngle;
 	}
 }
