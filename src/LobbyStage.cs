@@ -122,7 +122,7 @@ public class LobbyStage : MonoBehaviour
 
     public static void OnCallbackEscape(int ret)
     {
-        if (ret == 2)
+        if (ret == Popup.ReturnYes)
         {
             UserData.Inst.Save();
             Application.Quit();

@@ -63,7 +63,7 @@ public class PageChallenge : PageListPage
                 m_goBtStart.SetActive(false);
                 m_goBtLocked.SetActive(true);
             }
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < GameUserData.EquippedSkillMaxSlot; i++)
             {
                 int idx = 400 + i;
                 int clearstageNum = (int)Const.Inst.GetSystemValue((CSVSystemValue.Key)idx);

@@ -412,7 +412,7 @@ public class PageChapter : PageListPage
     }
     public void OnClickedShowAd()
     {
-        AdwareManager.Inst.OnClickedShowAd(1, onAdCallback);
+        AdwareManager.Inst.OnClickedShowAd((int)Const.AdType.RewardCoin, onAdCallback);
         return;
     }
 

@@ -185,7 +185,7 @@ public class PageChapterDev : PageListPage
 		else if (iCount %3 == 1)
 			UserData.Inst.PlatformAchievementShow();
 		else
-			AdwareManager.Inst.OnClickedShowAd(1, PageChapter.onAdCallback);
+			AdwareManager.Inst.OnClickedShowAd((int)Const.AdType.RewardCoin, PageChapter.onAdCallback);
 	}
 	static int iCount = 0;
 }

@@ -130,7 +130,7 @@ public class PageChar : PageListPage {
         }
 
         charInfo.goName.SetKey(cCharInfo.nameKey.ToString());
-        for (int i = 0; i < 3; ++i) {
+        for (int i = 0; i < (int)Const.CharGradeType.Max; ++i) {
             charInfo.goGrade[i].SetActive(cCharInfo.grade == i);
         }
 

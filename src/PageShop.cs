@@ -109,7 +109,7 @@ public class PageShop : PageListPage {
     public void OnClickedPurchaseChar() {
         int shopPrice = (int)Const.Inst.GetSystemValue(CSVSystemValue.Key.CharGachaCoinPrice);
         if (shopPrice > UserData.Inst.coin) {
-            PopupManager.Inst.AddNoticeSimple(Notice.Type.Ok, 15, null, false);
+            PopupManager.Inst.AddNoticeSimple(Notice.Type.Ok, (int)Const.NoticeString.Cant_Use_Coin, null, false);
             return;
         }
         PopupManager.Inst.AddPopup(new CharGachaParam(PopupManager.PopupType.CharGacha, this, null), false);
