@@ -74,16 +74,16 @@ public class PageChapter : PageListPage
             CSVManager.Inst.stageTable.TryGetValue(UserData.Inst.lastStageNum, out csvStage))
         {
             //유저 정보 아이콘
-            bool showShowChaptersIdx = false;
+            bool showUserInfo = false;
             for (int i = 0; i < m_showChapterIdx.Count; i++)
             {
                 if (m_showChapterIdx[i] == (csvStage.chapterNum - 1))
                 {
-                    showShowChaptersIdx = true;
+                    showUserInfo = true;
                     break;
                 }
             }
-            m_goUserInfo.gameObject.SetActive(showShowChaptersIdx);
+            m_goUserInfo.gameObject.SetActive(showUserInfo);
         }
     }
 
@@ -148,7 +148,7 @@ public class PageChapter : PageListPage
         }
     }
 
-    IEnumerator ShowLoadingAndGCCollect(bool toUp, bool toDown)
+    IEnumerator ShowLoadingAndGCCollect(bool toDown, bool toUp)
     {
         PopupManager.Inst.AddPopup(new PopupParam(PopupManager.PopupType.Loading, null));
         m_goScrollView.enabled = false;
@@ -162,11 +162,11 @@ public class PageChapter : PageListPage
         PopupManager.Inst.ClosePopup(PopupManager.PopupType.Loading);
 
         Vector3 pos = m_goScrollView.panel.transform.localPosition;
-        if (toUp && !toDown)
+        if (toDown && !toUp)
         {
             SpringPanel.Begin(m_goScrollView.panel.gameObject, new Vector3(pos.x, pos.y + 300f), 10f);
         }
-        if (!toUp && toDown)
+        if (!toDown && toUp)
         {
             SpringPanel.Begin(m_goScrollView.panel.gameObject, new Vector3(pos.x, pos.y - 300f), 10f);
         }
@@ -329,8 +329,8 @@ public class PageChapter : PageListPage
 
         for (int i = 0; i < m_prefabChapter.Length; i++)
         {
-            GameObject obj = NGUITools.AddChild(m_parentChapter, m_prefabChapter[i]);
-            Chapter chapter = obj.GetComponent<Chapter>();
+            GameObject go = NGUITools.AddChild(m_parentChapter, m_prefabChapter[i]);
+            Chapter chapter = go.GetComponent<Chapter>();
             chapter.LoadStage();
 
             m_chapterList.Add(chapter);
