@@ -66,9 +66,9 @@ public class PageChallenge : PageListPage
             for (int i = 0; i < GameUserData.EquippedSkillMaxSlot; i++)
             {
                 int idx = 400 + i;
-                int clearstageNum = (int)Const.Inst.GetSystemValue((CSVSystemValue.Key)idx);
+                int openStageNum = (int)Const.Inst.GetSystemValue((CSVSystemValue.Key)idx);
                 CSVSkillInfo csvSkill;
-                Const.SkillSlotStatus skillStatus = UserData.Inst.GetSkillSlotStatus(i, clearstageNum, out csvSkill);
+                Const.SkillSlotStatus skillStatus = UserData.Inst.GetSkillSlotStatus(i, openStageNum, out csvSkill);
                 m_goSkillButton[i].InitSkill(i, skillStatus, csvSkill);
             }
             if (UserData.Inst.isFacebookId && !m_requestRanking)

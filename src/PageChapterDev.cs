@@ -38,8 +38,8 @@ public class PageChapterDev : PageListPage
         }
         for (int i = 0; i < cnt; i++)
         {
-            GameObject obj = NGUITools.AddChild(m_parentStageButton, m_prefabStageButton);
-            StageButton stage = obj.GetComponent<StageButton>();
+            GameObject go = NGUITools.AddChild(m_parentStageButton, m_prefabStageButton);
+            StageButton stage = go.GetComponent<StageButton>();
             stage.gameObject.SetActive(false);
 
             m_stageButtonList.Add(stage);
