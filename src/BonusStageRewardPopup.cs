@@ -119,7 +119,7 @@ public class BonusStageRewardPopup : Popup
 		}
 		else
 		{
-			PopupManager.Inst.AddNoticeSimple(Notice.Type.Ok, 32);
+			PopupManager.Inst.AddNoticeSimple(Notice.Type.Ok, Notice.Kind.AdFail);
 		}
 	}
 
@@ -307,7 +307,7 @@ public class BonusStageRewardPopup : Popup
 	{
 		PopupManager.Inst.ClosePopup( PopupManager.PopupType.BonusStageReward );
 
-		if ( ret == 2 )		//0:Cancel, 1:Ok, 2:Yes
+		if ( ret == ReturnYes )		//0:Cancel, 1:Ok, 2:Yes
 			LobbyStage.Inst.SetPage( LobbyStage.Page.Shop );
 	}
 

@@ -87,7 +87,7 @@ public class ChallengeRank : MonoBehaviour
 		if ( CSVManager.Inst.charInfo.TryGetValue( rankInfo.charId, out charInfo ) == false )
 		{
 			Debug.LogError( "[ChallengeRank] Invalid charId : " + rankInfo.charId );
-			CSVManager.Inst.charInfo.TryGetValue( 1, out charInfo );
+			CSVManager.Inst.charInfo.TryGetValue( Const.BasicCharacterKey, out charInfo );
 		}
 		m_goCharIcon.spriteName		= charInfo.profileSpriteName;
 

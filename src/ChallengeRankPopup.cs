@@ -55,7 +55,7 @@ public class ChallengeRankPopup : Popup
 
 		for ( int i = 0 ; i < RankCountMax ; ++i )
 		{
-			int		idx		= m_page * 8 + i;
+			int		idx		= m_page * RankCountMax + i;
 			if ( idx >= UserData.Inst.friend.challengeRank.Count )
 			{
 				m_rankList[i].gameObject.SetActive( false );

@@ -266,7 +266,7 @@ public class CharGachaPopup : Popup
 		}			
 
 		this.m_goName.SetKey( csv.nameKey.ToString() );
-		for ( int i = 0 ; i < 3 ; ++i )
+		for ( int i = 0 ; i < (int)Const.CharGradeType.Max ; ++i )
 			this.m_goGrade[i].SetActive( csv.grade == i );
 	}
 }
