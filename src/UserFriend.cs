@@ -82,9 +82,9 @@ public class UserFriend
 
 			SecurityPlayerPrefs.SetInt(string.Format("StageRank_{0:00}_StageNum", stageRankIndex), stageNum);
 			SecurityPlayerPrefs.SetInt(string.Format("StageRank_{0:00}_Count", stageRankIndex), rank.Count);
-			int testTime = 0;
-			m_stageRankTime.TryGetValue(stageNum, out testTime);
-			SecurityPlayerPrefs.SetInt(string.Format("StageRank_{0:00}_Time", stageRankIndex), testTime);
+			int saveTime = 0;
+			m_stageRankTime.TryGetValue(stageNum, out saveTime);
+			SecurityPlayerPrefs.SetInt(string.Format("StageRank_{0:00}_Time", stageRankIndex), saveTime);
 
 			for (int i = 0; i < rank.Count; i++)
 			{
