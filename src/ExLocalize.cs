@@ -60,10 +60,10 @@ public class ExLocalize : MonoBehaviour
 			if (null != lbl)
 			{
 				// If this is an input field, also set the default text value
-				UIInput input2 = NGUITools.FindInParents<UIInput>(lbl.gameObject);
-				if (null != input2 && (input2.label == lbl))
+				UIInput input = NGUITools.FindInParents<UIInput>(lbl.gameObject);
+				if (null != input && (input.label == lbl))
 				{
-					input2.defaultText = txt;
+					input.defaultText = txt;
 				}
 				else
 				{

@@ -41,7 +41,7 @@ public class GCMManager : MonoBehaviour
 	{
 		if(arg != string.Empty) 
 		{
-			RegId = (string)arg;
+			RegId = arg;
 		}
 	}
 
