@@ -188,8 +188,7 @@ public class ExLocalization : MonoBehaviour
 			}
 
 			//2. 디바이스 Language로 처리
-			SystemLanguage systemLanguage = Application.systemLanguage;
-			switch (systemLanguage)
+			switch (Application.systemLanguage)
 			{
 			case SystemLanguage.ChineseTraditional:
 				SetLanguage(Language.ChineseTraditional);

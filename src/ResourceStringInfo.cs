@@ -64,8 +64,7 @@ public class ResourceStringInfo
 	//@desc 등록된 파일명으로 셋팅
 	public void Load()
 	{
-		string fileName = ExLocalization.Instance.CurrentStringInfoFileName;
-		Load(fileName);
+		Load(ExLocalization.Instance.CurrentStringInfoFileName);
 	}
 
 }
