@@ -115,40 +115,40 @@ public partial class GameServer
 
     string GetUserDataAll(Member m, Fields f)
     {
-        var x = new StringBuilder();
-        x.Append("<ts>").Append(m.Ts).Append("</ts><data>");
-        x.Append("<get_userdata><response><code>0</code><data>");
-        x.AppendFormat("<dynamic characterId=\"{0}\" coin=\"{1}\" heart=\"{2}\" stagenum=\"{3}\" tCharge_00=\"{4}\" tCharge_01=\"{5}\" tCharge_02=\"{6}\" skillId_00=\"{7}\" skillId_01=\"{8}\" skillId_02=\"{9}\"/>",
+        var xml = new StringBuilder();
+        xml.Append("<ts>").Append(m.Ts).Append("</ts><data>");
+        xml.Append("<get_userdata><response><code>0</code><data>");
+        xml.AppendFormat("<dynamic characterId=\"{0}\" coin=\"{1}\" heart=\"{2}\" stagenum=\"{3}\" tCharge_00=\"{4}\" tCharge_01=\"{5}\" tCharge_02=\"{6}\" skillId_00=\"{7}\" skillId_01=\"{8}\" skillId_02=\"{9}\"/>",
             m.CharacterId, m.Coin, m.Heart, m.StageNum, m.TCharge[0], m.TCharge[1], m.TCharge[2], m.SkillId[0], m.SkillId[1], m.SkillId[2]);
-        x.AppendFormat("<challenge record=\"{0}\" charId=\"{1}\" skillId_00=\"{2}\" skillId_01=\"{3}\" skillId_02=\"{4}\"/>",
+        xml.AppendFormat("<challenge record=\"{0}\" charId=\"{1}\" skillId_00=\"{2}\" skillId_01=\"{3}\" skillId_02=\"{4}\"/>",
             m.ChallengeRecord, m.ChallengeCharId, m.ChallengeSkillId[0], m.ChallengeSkillId[1], m.ChallengeSkillId[2]);
-        x.Append("</data></response></get_userdata>");
-        x.Append("<get_userinven><response><code>0</code><data>");
-        foreach (int charId in m.Chars) x.AppendFormat("<char charId=\"{0}\"/>", charId);
-        foreach (var skill in m.Skills) x.AppendFormat("<skill skillType=\"{0}\" level=\"{1}\"/>", skill.SkillType, skill.Level);
-        x.Append("</data></response></get_userinven>");
-        x.Append("<get_userbonusstage><response><code>0</code><data><bonus_list>");
-        foreach (int idx in m.BonusStages) x.AppendFormat("<bonus idx=\"{0}\"/>", idx);
-        x.Append("</bonus_list></data></response></get_userbonusstage>");
-        x.Append("</data>");
-        return Reply(0, x.ToString());
+        xml.Append("</data></response></get_userdata>");
+        xml.Append("<get_userinven><response><code>0</code><data>");
+        foreach (int charId in m.Chars) xml.AppendFormat("<char charId=\"{0}\"/>", charId);
+        foreach (var skill in m.Skills) xml.AppendFormat("<skill skillType=\"{0}\" level=\"{1}\"/>", skill.SkillType, skill.Level);
+        xml.Append("</data></response></get_userinven>");
+        xml.Append("<get_userbonusstage><response><code>0</code><data><bonus_list>");
+        foreach (int idx in m.BonusStages) xml.AppendFormat("<bonus idx=\"{0}\"/>", idx);
+        xml.Append("</bonus_list></data></response></get_userbonusstage>");
+        xml.Append("</data>");
+        return Reply(0, xml.ToString());
     }
 
     string GetUserStage(Member m, Fields f)
     {
-        var x = new StringBuilder("<data>");
+        var xml = new StringBuilder("<data>");
         foreach (var stage in Page(m.Stages, f))
-            x.AppendFormat("<stage stagenum=\"{0}\" point=\"{1}\" star=\"{2}\"/>", stage.Key, stage.Value.Point, stage.Value.Star);
-        return Reply(0, x.Append("</data>").ToString());
+            xml.AppendFormat("<stage stagenum=\"{0}\" point=\"{1}\" star=\"{2}\"/>", stage.Key, stage.Value.Point, stage.Value.Star);
+        return Reply(0, xml.Append("</data>").ToString());
     }
 
     string GetUserReward(Member m, Fields f)
     {
-        var x = new StringBuilder("<data>");
+        var xml = new StringBuilder("<data>");
         foreach (var reward in m.Rewards)
-            x.AppendFormat("<reward category=\"{0}\" id=\"{1}\" count=\"{2}\"/>", reward.Category, reward.Id, reward.Count);
+            xml.AppendFormat("<reward category=\"{0}\" id=\"{1}\" count=\"{2}\"/>", reward.Category, reward.Id, reward.Count);
         m.Rewards.Clear(); // given once
-        return Reply(0, x.Append("</data>").ToString());
+        return Reply(0, xml.Append("</data>").ToString());
     }
 
     // A save made from older data than the server holds is refused (-6: the client reloads the server's data).
@@ -198,16 +198,16 @@ public partial class GameServer
     string SaveUserStage(Member m, Fields f)
     {
         if (Stale(m, f)) return Reply(-6);
-        var x = new StringBuilder("<data>");
+        var xml = new StringBuilder("<data>");
         for (int i = 0; i < f.I("stagecount"); i++)
         {
             int stageNum = f.I("s_stagenum[" + i + "]"), point = f.I("s_point[" + i + "]"), star = f.I("s_star[" + i + "]");
             (int Point, int Star) old;
             if (!m.Stages.TryGetValue(stageNum, out old) || point > old.Point) m.Stages[stageNum] = (point, star);
-            x.AppendFormat("<stage stagenum=\"{0}\"/>", stageNum);
+            xml.AppendFormat("<stage stagenum=\"{0}\"/>", stageNum);
         }
         m.Ts++;
-        return Reply(0, "<ts>" + m.Ts + "</ts>" + x.Append("</data>"));
+        return Reply(0, "<ts>" + m.Ts + "</ts>" + xml.Append("</data>"));
     }
 
     Member ByFacebookId(string facebookId)
@@ -223,7 +223,7 @@ public partial class GameServer
 
     string SaveUserFriend(Member m, Fields f)
     {
-        var x = new StringBuilder("<data>");
+        var xml = new StringBuilder("<data>");
         if (f.I("friend") == 1)
         {
             for (int i = 0; i < f.I("friendcount"); i++)
@@ -232,46 +232,46 @@ public partial class GameServer
                 if (id == "") continue;
                 if (!m.Friends.Contains(id)) m.Friends.Add(id);
                 Member friend = ByFacebookId(id);
-                x.AppendFormat("<friend f_id=\"{0}\" nid=\"{1}\"/>", Esc(id), friend == null ? 0 : friend.MemberNo);
+                xml.AppendFormat("<friend f_id=\"{0}\" nid=\"{1}\"/>", Esc(id), friend == null ? 0 : friend.MemberNo);
             }
         }
-        return Reply(0, x.Append("</data>").ToString());
+        return Reply(0, xml.Append("</data>").ToString());
     }
 
     string GetFriendStageNum(Member m, Fields f)
     {
-        var x = new StringBuilder("<data>");
+        var xml = new StringBuilder("<data>");
         foreach (Member friend in FriendMembers(m))
-            x.AppendFormat("<stagenum nid=\"{0}\" stagenum=\"{1}\"/>", friend.MemberNo, friend.StageNum);
-        return Reply(0, x.Append("</data>").ToString());
+            xml.AppendFormat("<stagenum nid=\"{0}\" stagenum=\"{1}\"/>", friend.MemberNo, friend.StageNum);
+        return Reply(0, xml.Append("</data>").ToString());
     }
 
     string GetFriendStageRank(Member m, Fields f)
     {
-        var x = new StringBuilder("<data>");
+        var xml = new StringBuilder("<data>");
         List<Member> friends = FriendMembers(m);
         for (int i = 0; i < f.I("stagecount"); i++)
         {
             int stageNum = f.I("stagenum[" + i + "]");
-            x.AppendFormat("<stagenum stagenum=\"{0}\"/>", stageNum);
+            xml.AppendFormat("<stagenum stagenum=\"{0}\"/>", stageNum);
             var points = friends.Where(friend => friend.Stages.ContainsKey(stageNum))
                 .Select(friend => (friend.MemberNo, friend.Stages[stageNum].Point))
                 .OrderByDescending(p => p.Point);
             foreach (var p in Page(points, f))
-                x.AppendFormat("<stagepoint stagenum=\"{0}\" nid=\"{1}\" point=\"{2}\"/>", stageNum, p.MemberNo, p.Point);
+                xml.AppendFormat("<stagepoint stagenum=\"{0}\" nid=\"{1}\" point=\"{2}\"/>", stageNum, p.MemberNo, p.Point);
         }
-        return Reply(0, x.Append("</data>").ToString());
+        return Reply(0, xml.Append("</data>").ToString());
     }
 
     string GetFriendStageChallenge(Member m, Fields f)
     {
-        var x = new StringBuilder("<data>");
+        var xml = new StringBuilder("<data>");
         var ranked = FriendMembers(m).Where(friend => friend.ChallengeRecord > 0).OrderByDescending(friend => friend.ChallengeRecord);
         foreach (Member friend in Page(ranked, f))
-            x.AppendFormat("<challenge nid=\"{0}\" record=\"{1}\" charId=\"{2}\" skillId_00=\"{3}\" skillId_01=\"{4}\" skillId_02=\"{5}\"/>",
+            xml.AppendFormat("<challenge nid=\"{0}\" record=\"{1}\" charId=\"{2}\" skillId_00=\"{3}\" skillId_01=\"{4}\" skillId_02=\"{5}\"/>",
                 friend.MemberNo, friend.ChallengeRecord, friend.ChallengeCharId,
                 friend.ChallengeSkillId[0], friend.ChallengeSkillId[1], friend.ChallengeSkillId[2]);
-        return Reply(0, x.Append("</data>").ToString());
+        return Reply(0, xml.Append("</data>").ToString());
     }
 
     static void AddLogs(Fields f, string countName, string fieldName, List<string> logs)
