@@ -158,12 +158,12 @@ namespace GameServerStandIn
         static string Command(GameServer server, string line)
         {
             string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            int[] n = new int[4];
-            if (words.Length != 5 || words[0] != "reward" || !Enumerable.Range(0, 4).All(i => int.TryParse(words[i + 1], out n[i])))
+            int[] numbers = new int[4];
+            if (words.Length != 5 || words[0] != "reward" || !Enumerable.Range(0, 4).All(i => int.TryParse(words[i + 1], out numbers[i])))
                 return "usage: reward <memberNo> <category> <id> <count>";
-            try { server.GiveReward(n[0], n[1], n[2], n[3]); }
+            try { server.GiveReward(numbers[0], numbers[1], numbers[2], numbers[3]); }
             catch (ArgumentException e) { return e.Message; }
-            return "member " + n[0] + " gets it at its next login";
+            return "member " + numbers[0] + " gets it at its next login";
         }
     }
 }

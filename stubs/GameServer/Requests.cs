@@ -14,8 +14,8 @@ public partial class GameServer
         readonly Dictionary<string, string> values;
         public Fields(Dictionary<string, string> values) { this.values = values; }
         public bool Has(string key) { return values.ContainsKey(key); }
-        public string S(string key) { string v; return values.TryGetValue(key, out v) ? v : ""; }
-        public int I(string key) { int v; return int.TryParse(S(key), out v) ? v : 0; }
+        public string Text(string key) { string v; return values.TryGetValue(key, out v) ? v : ""; }
+        public int Int(string key) { int v; return int.TryParse(Text(key), out v) ? v : 0; }
     }
 
     // The requests that need a logged-in member (a valid userkey).
@@ -56,7 +56,7 @@ public partial class GameServer
 
         Func<Member, Fields, string> handler;
         if (!handlers.TryGetValue(name, out handler)) return Reply(-9999);
-        string key = f.S("userkey");
+        string key = f.Text("userkey");
         Member member = key == "" ? null : members.Find(m => m.Userkeys.Contains(key));
         if (member == null) return Reply(-1);
         return handler(member, f);
@@ -65,8 +65,8 @@ public partial class GameServer
     // offset/count paging; without a count field there is no limit.
     static IEnumerable<T> Page<T>(IEnumerable<T> items, Fields f)
     {
-        items = items.Skip(Math.Max(0, f.I("offset")));
-        return f.Has("count") ? items.Take(Math.Max(0, f.I("count"))) : items;
+        items = items.Skip(Math.Max(0, f.Int("offset")));
+        return f.Has("count") ? items.Take(Math.Max(0, f.Int("count"))) : items;
     }
 
     static string GetVersion()
@@ -78,8 +78,8 @@ public partial class GameServer
 
     string Login(Fields f)
     {
-        if (f.I("versionNum") != 1) return Reply(-8);
-        string androidId = f.S("androidId"), facebookId = f.S("facebookId");
+        if (f.Int("versionNum") != 1) return Reply(-8);
+        string androidId = f.Text("androidId"), facebookId = f.Text("facebookId");
 
         Member member;
         if (facebookId != "")
@@ -106,7 +106,7 @@ public partial class GameServer
         }
         else
         {
-            code = member.Ts > 0 && member.Ts > f.I("ts") ? -6 : 0;
+            code = member.Ts > 0 && member.Ts > f.Int("ts") ? -6 : 0;
         }
         string userkey = Convert.ToHexString(RandomNumberGenerator.GetBytes(16)).ToLowerInvariant();
         member.Userkeys.Add(userkey);
@@ -153,41 +153,41 @@ public partial class GameServer
 
     // A save made from older data than the server holds is refused (-6: the client reloads the server's data).
     // A member whose ts is 0 has nothing saved, so nothing is refused then (the client may still send ts -1).
-    static bool Stale(Member m, Fields f) { return m.Ts > 0 && f.I("ts") < m.Ts; }
+    static bool Stale(Member m, Fields f) { return m.Ts > 0 && f.Int("ts") < m.Ts; }
 
     string SaveUserDataAll(Member m, Fields f)
     {
         if (Stale(m, f)) return Reply(-6);
-        if (f.I("dynamic") == 1)
+        if (f.Int("dynamic") == 1)
         {
-            m.CharacterId = f.I("d_charId");
-            m.Coin = f.I("d_coin");
-            m.Heart = f.I("d_heart");
-            m.StageNum = f.I("d_stagenum");
+            m.CharacterId = f.Int("d_charId");
+            m.Coin = f.Int("d_coin");
+            m.Heart = f.Int("d_heart");
+            m.StageNum = f.Int("d_stagenum");
             for (int i = 0; i < 3; i++)
             {
-                m.TCharge[i] = f.I("d_charge_0" + i);
-                m.SkillId[i] = f.I("d_skillId_0" + i);
+                m.TCharge[i] = f.Int("d_charge_0" + i);
+                m.SkillId[i] = f.Int("d_skillId_0" + i);
             }
         }
-        if (f.I("challenge") == 1)
+        if (f.Int("challenge") == 1)
         {
-            m.ChallengeRecord = f.I("c_record");
-            m.ChallengeCharId = f.I("c_charId");
-            for (int i = 0; i < 3; i++) m.ChallengeSkillId[i] = f.I("c_skillId_0" + i);
+            m.ChallengeRecord = f.Int("c_record");
+            m.ChallengeCharId = f.Int("c_charId");
+            for (int i = 0; i < 3; i++) m.ChallengeSkillId[i] = f.Int("c_skillId_0" + i);
         }
-        if (f.I("inven") == 1)
+        if (f.Int("inven") == 1)
         {
             m.Chars.Clear();
-            for (int i = 0; i < f.I("charcount"); i++) m.Chars.Add(f.I("i_charId[" + i + "]"));
+            for (int i = 0; i < f.Int("charcount"); i++) m.Chars.Add(f.Int("i_charId[" + i + "]"));
             m.Skills.Clear();
-            for (int i = 0; i < f.I("skillcount"); i++) m.Skills.Add((f.I("i_skillType[" + i + "]"), f.I("i_skillLevel[" + i + "]")));
+            for (int i = 0; i < f.Int("skillcount"); i++) m.Skills.Add((f.Int("i_skillType[" + i + "]"), f.Int("i_skillLevel[" + i + "]")));
         }
-        if (f.I("bonus") == 1)
+        if (f.Int("bonus") == 1)
         {
-            for (int i = 0; i < f.I("bonuscount"); i++)
+            for (int i = 0; i < f.Int("bonuscount"); i++)
             {
-                int idx = f.I("b_idx[" + i + "]");
+                int idx = f.Int("b_idx[" + i + "]");
                 if (!m.BonusStages.Contains(idx)) m.BonusStages.Add(idx);
             }
         }
@@ -199,9 +199,9 @@ public partial class GameServer
     {
         if (Stale(m, f)) return Reply(-6);
         var xml = new StringBuilder("<data>");
-        for (int i = 0; i < f.I("stagecount"); i++)
+        for (int i = 0; i < f.Int("stagecount"); i++)
         {
-            int stageNum = f.I("s_stagenum[" + i + "]"), point = f.I("s_point[" + i + "]"), star = f.I("s_star[" + i + "]");
+            int stageNum = f.Int("s_stagenum[" + i + "]"), point = f.Int("s_point[" + i + "]"), star = f.Int("s_star[" + i + "]");
             (int Point, int Star) old;
             if (!m.Stages.TryGetValue(stageNum, out old) || point > old.Point) m.Stages[stageNum] = (point, star);
             xml.AppendFormat("<stage stagenum=\"{0}\"/>", stageNum);
@@ -224,11 +224,11 @@ public partial class GameServer
     string SaveUserFriend(Member m, Fields f)
     {
         var xml = new StringBuilder("<data>");
-        if (f.I("friend") == 1)
+        if (f.Int("friend") == 1)
         {
-            for (int i = 0; i < f.I("friendcount"); i++)
+            for (int i = 0; i < f.Int("friendcount"); i++)
             {
-                string id = f.S("f_id[" + i + "]");
+                string id = f.Text("f_id[" + i + "]");
                 if (id == "") continue;
                 if (!m.Friends.Contains(id)) m.Friends.Add(id);
                 Member friend = ByFacebookId(id);
@@ -250,9 +250,9 @@ public partial class GameServer
     {
         var xml = new StringBuilder("<data>");
         List<Member> friends = FriendMembers(m);
-        for (int i = 0; i < f.I("stagecount"); i++)
+        for (int i = 0; i < f.Int("stagecount"); i++)
         {
-            int stageNum = f.I("stagenum[" + i + "]");
+            int stageNum = f.Int("stagenum[" + i + "]");
             xml.AppendFormat("<stagenum stagenum=\"{0}\"/>", stageNum);
             var points = friends.Where(friend => friend.Stages.ContainsKey(stageNum))
                 .Select(friend => (friend.MemberNo, friend.Stages[stageNum].Point))
@@ -276,7 +276,7 @@ public partial class GameServer
 
     static void AddLogs(Fields f, string countName, string fieldName, List<string> logs)
     {
-        for (int i = 0; i < f.I(countName); i++) logs.Add(f.S(fieldName + "[" + i + "]"));
+        for (int i = 0; i < f.Int(countName); i++) logs.Add(f.Text(fieldName + "[" + i + "]"));
     }
 
     string SaveActionLog(Member m, Fields f)
