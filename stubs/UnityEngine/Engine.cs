@@ -335,10 +335,10 @@ namespace UnityEngine
                 try { more = top.MoveNext(); }
                 catch (Exception e) { Debug.LogException(e); more = false; co.stack.Clear(); break; }
                 if (!more) { co.stack.Pop(); continue; }
-                object y = top.Current;
-                if (y is IEnumerator nested) { co.stack.Push(nested); continue; }
-                if (y is WaitForSeconds w) co.waitingFor = Time.time + w.seconds;
-                else if (y is WWW || y is Coroutine) co.waitingFor = y;
+                object yielded = top.Current;
+                if (yielded is IEnumerator nested) { co.stack.Push(nested); continue; }
+                if (yielded is WaitForSeconds w) co.waitingFor = Time.time + w.seconds;
+                else if (yielded is WWW || yielded is Coroutine) co.waitingFor = yielded;
                 else co.waitingFor = Time.frameCount + 1;
                 return;
             }

@@ -103,13 +103,13 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static readonly Dictionary<string, string> values = new Dictionary<string, string>();
-        static string File_ { get { return Path.Combine(Application.persistentDataPath, "playerprefs.txt"); } }
+        static string FilePath { get { return Path.Combine(Application.persistentDataPath, "playerprefs.txt"); } }
 
         internal static void Load()
         {
             values.Clear();
-            if (!File.Exists(File_)) return;
-            foreach (string line in File.ReadAllLines(File_))
+            if (!File.Exists(FilePath)) return;
+            foreach (string line in File.ReadAllLines(FilePath))
             {
                 int eq = line.IndexOf('=');
                 if (eq > 0) values[Uri.UnescapeDataString(line.Substring(0, eq))] = Uri.UnescapeDataString(line.Substring(eq + 1));
@@ -117,7 +117,7 @@ namespace UnityEngine
         }
         public static void Save()
         {
-            File.WriteAllLines(File_, values.Select(p => Uri.EscapeDataString(p.Key) + "=" + Uri.EscapeDataString(p.Value)));
+            File.WriteAllLines(FilePath, values.Select(p => Uri.EscapeDataString(p.Key) + "=" + Uri.EscapeDataString(p.Value)));
         }
         public static bool HasKey(string key) { return values.ContainsKey(key); }
         public static string GetString(string key, string defaultValue = "") { return values.TryGetValue(key, out string v) ? v : defaultValue; }
