@@ -70,7 +70,7 @@ namespace UnityEngine
                         if (!box.gameObject.activeInHierarchy || !circle.gameObject.activeInHierarchy || !circle.enabled) continue;
                         if (ignored.Contains((circle.gameObject.layer, box.gameObject.layer))) continue;
                         float radius = circle.radius * Mathf.Abs(circle.transform.lossyScale.x);
-                        Vector2 center = (Vector2)circle.transform.position;
+                        Vector2 center = circle.transform.position;
                         if (!Overlap(box, center, radius, out Vector2 normal, out float depth)) continue;
                         var pair = (circle as Collider2D, box as Collider2D);
                         stillTouching.Add(pair);
