@@ -25,16 +25,16 @@ public static class Scene
 
     static T[] Many<T>(string name, GameObject parent, int count) where T : Component
     {
-        var array = new T[count];
-        for (int i = 0; i < count; i++) array[i] = Add<T>(name + i, parent);
-        return array;
+        var components = new T[count];
+        for (int i = 0; i < count; i++) components[i] = Add<T>(name + i, parent);
+        return components;
     }
 
     static GameObject[] Nodes(string name, GameObject parent, int count)
     {
-        var array = new GameObject[count];
-        for (int i = 0; i < count; i++) array[i] = Node(name + i, parent);
-        return array;
+        var nodes = new GameObject[count];
+        for (int i = 0; i < count; i++) nodes[i] = Node(name + i, parent);
+        return nodes;
     }
 
     static GameObject Prefab(string name, string path = null)
@@ -143,7 +143,7 @@ public static class Scene
         chars.m_goShowInfoGotoShop = Node("GotoShop", chars.m_goShowInfo);
         chars.m_showInfo = Add<CharInfo>("CharInfo", chars.m_goShowInfo);
         chars.m_showInfo.goIcon = Many<UISprite>("Icon", chars.m_showInfo.gameObject, 1);
-        chars.m_showInfo.goGrade = Nodes("Grade", chars.m_showInfo.gameObject, 3);
+        chars.m_showInfo.goGrade = Nodes("Grade", chars.m_showInfo.gameObject, (int)Const.CharGradeType.Max);
         return page;
     }
 
@@ -354,7 +354,7 @@ public static class Scene
     static void BuildPopupPrefabs()
     {
         GameObject gacha = Prefab("CharGachaPopup", "Prefabs/Popup/CharGachaPopup");
-        gacha.AddComponent<CharGachaPopup>().m_goGrade = Nodes("Grade", gacha, 3);
+        gacha.AddComponent<CharGachaPopup>().m_goGrade = Nodes("Grade", gacha, (int)Const.CharGradeType.Max);
 
         GameObject ranking = Prefab("ChallengeRankPopup", "Prefabs/Popup/ChallengeRankPopup");
         ChallengeRankPopup rankPopup = ranking.AddComponent<ChallengeRankPopup>();
