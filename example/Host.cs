@@ -149,14 +149,14 @@ public static class Host
         }
     }
 
-    // Each item made from a prefab (a stage node, a character, a shop item...) on one line: its texts, its
-    // active marks (blank objects shown or hidden), "disabled" for a button that is off; then the other texts.
     // A challenge box's colour: the first letter of its name.
     static string Colour(Const.ChallengeColor color)
     {
         return color == Const.ChallengeColor.None ? "" : color.ToString().Substring(0, 1).ToLowerInvariant();
     }
 
+    // Each item made from a prefab (a stage node, a character, a shop item...) on one line: its texts, its
+    // active marks (blank objects shown or hidden), "disabled" for a button that is off; then the other texts.
     static void Labels(StringBuilder text, GameObject root)
     {
         var marks = root.GetComponentsInChildren<Transform>().Where(t => t.parent == root.transform && IsMark(t.gameObject));
