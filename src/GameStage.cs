@@ -515,7 +515,7 @@ public class GameStage : MonoBehaviour
 		}
 		else
 		{
-			SystemManager.Inst.SetTimeNoSpeed(false, 0.0f);
+			SystemManager.Inst.SetTimeNoSleep(false, 0.0f);
 			if (Const.Inst.blockMapPreview)
 				m_goBlockMapPreview.SetActive(true);
 		}

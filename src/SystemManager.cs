@@ -50,7 +50,7 @@ public class SystemManager : MonoBehaviour
         m_nextNoSleepTime = 0.0f;
     }
 
-    public void SetTimeNoSpeed( bool noSleep, float changeTime )
+    public void SetTimeNoSleep( bool noSleep, float changeTime )
     {
         m_nextNoSleep = noSleep;
         m_nextNoSleepTime = Time.time + changeTime;
