@@ -128,7 +128,6 @@ public class Const
 		Max,
 	}
 
-	// UserBall, UserBallShotPos 는 숫자로 비교한다
 	public enum SkillType
 	{
 		None = 0,

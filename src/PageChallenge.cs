@@ -65,8 +65,7 @@ public class PageChallenge : PageListPage
             }
             for (int i = 0; i < GameUserData.EquippedSkillMaxSlot; i++)
             {
-                int idx = 400 + i;
-                int openStageNum = (int)Const.Inst.GetSystemValue((CSVSystemValue.Key)idx);
+                int openStageNum = (int)Const.Inst.GetSystemValue(CSVSystemValue.Key.SkillSlotOpenStageNum0 + i);
                 CSVSkillInfo csvSkill;
                 Const.SkillSlotStatus skillStatus = UserData.Inst.GetSkillSlotStatus(i, openStageNum, out csvSkill);
                 m_goSkillButton[i].InitSkill(i, skillStatus, csvSkill);

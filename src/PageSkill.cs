@@ -67,7 +67,7 @@ public class PageSkill : PageListPage
 		for (int i = 0; i < m_goSkillSlot.Length; i++)
 		{
 			CSVSkillInfo csv;
-			int openStageNum = (int)Const.Inst.GetSystemValue((CSVSystemValue.Key)(400 + i));
+			int openStageNum = (int)Const.Inst.GetSystemValue(CSVSystemValue.Key.SkillSlotOpenStageNum0 + i);
 			Const.SkillSlotStatus status = UserData.Inst.GetSkillSlotStatus(i, openStageNum, out csv);
 			m_goSkillSlot[i].InitSkill(i, status, csv);
 		}
@@ -168,7 +168,7 @@ public class PageSkill : PageListPage
 		for (int i = 0; i < GameUserData.EquippedSkillMaxSlot; i++)
 		{
 			CSVSkillInfo csv;
-			int openStageNum = (int)Const.Inst.GetSystemValue((CSVSystemValue.Key)(400 + i));
+			int openStageNum = (int)Const.Inst.GetSystemValue(CSVSystemValue.Key.SkillSlotOpenStageNum0 + i);
 			if (UserData.Inst.GetSkillSlotStatus(i, openStageNum, out csv) == Const.SkillSlotStatus.Open)
 			{
 				UserData.Inst.SetSkillSlot(i, data.csv);

@@ -697,8 +697,7 @@ public class UserData : MonoBehaviour
 		bool unlock = false;
 		for( int index=0;index<GameUserData.EquippedSkillMaxSlot;++index )
 		{
-			int key = (int)CSVSystemValue.Key.SkillSlotOpenStageNum0+index;
-			int unlockStage = (int)Const.Inst.GetSystemValue( (CSVSystemValue.Key)key );
+			int unlockStage = (int)Const.Inst.GetSystemValue( CSVSystemValue.Key.SkillSlotOpenStageNum0+index );
 			CSVSkillInfo csv;
 			Const.SkillSlotStatus status = Inst.GetSkillSlotStatus( index, unlockStage, out csv );
 			if( status == Const.SkillSlotStatus.Open )
