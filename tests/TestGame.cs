@@ -17,9 +17,4 @@ public static class TestGame
             throw new System.InvalidOperationException("A server already listens on localhost:80; stop it: the tests start their own server stand-in.");
         Host.Start(folder ?? NewFolder());
     }
-
-    public static T Find<T>(string name) where T : Component
-    {
-        return GameObject.Find(name).GetComponent<T>();
-    }
 }
