@@ -380,16 +380,13 @@ public class UserBall : MonoBehaviour {
     m_charId = charId;
     m_shotBallIdx = 0;
 
+    if (m_ballCountIncCoroutine != null) {
+      StopCoroutine(m_ballCountIncCoroutine);
+      m_ballCountIncCoroutine = null;
+    }
     if (showInc && m_ballCount < count) {
-      if (m_ballCountIncCoroutine != null) {
-        StopCoroutine(m_ballCountIncCoroutine);
-      }
       m_ballCountIncCoroutine = StartCoroutine(ShowBallCountInc(m_ballCount, count));
     } else {
-      if (m_ballCountIncCoroutine != null) {
-        StopCoroutine(m_ballCountIncCoroutine);
-        m_ballCountIncCoroutine = null;
-      }
       SetBallCountUI(count);
     }
     m_ballCount = count;
