@@ -499,11 +499,9 @@ public class UserFriend
 		FacebookFriendInfo friend;
 		if (!UserData.Inst.friend.friendList.TryGetValue(facebookId, out friend))
 			return;
+		friend.isRequestProfile = false;
 		if (friend.nid.Data == 0)
-		{
-			friend.isRequestProfile = false;
 			return;
-		}
 
 		if (www.error == null)
 		{
@@ -519,7 +517,6 @@ public class UserFriend
 			}
 			friend.profileTexture = tex;
 		}
-		friend.isRequestProfile = false;
 	}
 
 	public void InitChallengeRanking()
